@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro; 
+
+public class CharStatItem : MonoBehaviour
+{
+    [Header("UI")]
+    [SerializeField] Image imgIcon;
+    [SerializeField] TextMeshProUGUI txtLevel;
+    [SerializeField] TextMeshProUGUI txtName;
+    [SerializeField] TextMeshProUGUI txtValueCur;
+    [SerializeField] TextMeshProUGUI txtMaxLevel;
+    [SerializeField] TextMeshProUGUI txtPrice;
+    [SerializeField] ButtonIV btnPrice; 
+}

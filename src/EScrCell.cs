@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using UICommon;
+using TorbeLor;
+using EnhancedUI.EnhancedScroller;
+
+public class EScrCell : EnhancedScrollerCellView
+{
+    protected int    iType = -1;
+    protected int    itemID = -1;  
+
+    public void SetType(int itype)
+    {
+        iType = itype;
+    }
+
+    public virtual void SetData(int itemid)
+    {
+
+    }
+}
