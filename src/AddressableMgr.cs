@@ -12,8 +12,6 @@ using Spine;
 using Spine.Unity;
 using Spine.Unity.AttachmentTools;
 
-using Base;
-using DataContainer;
 
 
 public class AddressableMgr

@@ -12,14 +12,8 @@ using EnhancedUI.EnhancedScroller;
 using UnityEngine.Networking;
 using DG.Tweening;
 using System.Numerics;
-using Firebase.Auth;
-using Firebase.Extensions;
-using Firebase.Installations;
 using Random = UnityEngine.Random;
 using Vector2 = UnityEngine.Vector2;
-using Firebase.Messaging;
-using NewNet;
-using Firebase;
 
 
 public partial class BattleMgr : SerializedMonoBehaviour

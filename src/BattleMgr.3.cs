@@ -2,13 +2,14 @@ using Spine.Unity;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
+using Vector2 = UnityEngine.Vector2;
 using DG.Tweening;
 using System.Numerics;
 using TMPro;
 using UnityEngine.UI;
 using UnityEngine.AddressableAssets;
 using UnityEngine.ResourceManagement.AsyncOperations;
-using Firebase.Messaging;
 using Sirenix.OdinInspector;
 
 public partial class BattleMgr : SerializedMonoBehaviour

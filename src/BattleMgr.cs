@@ -13,7 +13,6 @@ using UnityEngine.Rendering.Universal;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.UI;
 using TMPro;
-using Firebase.Auth;
 using Spine.Unity;
 using Sirenix.OdinInspector;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using UICommon;
 using TorbeLor;
 using EnhancedUI.EnhancedScroller;
 

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using TMPro;
 using EnhancedUI.EnhancedScroller;
 using TorbeLor;
-using UICommon;
 
 public class EScrConsume : EScrCell
 {

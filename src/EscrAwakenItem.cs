@@ -135,10 +135,10 @@ public class EscrAwakenItem : EScrCell
 
     public void OnBtnGoDungeon()
     {
-        if (DungeonMgr.GetDungeonKind() != DungeonMgr.DungeonKind.GuardianDG && BattleMgr.GetBattleType() == BattleMgr.BattleType.Normal)
+        if (DungeonMgr.GetDungeonKind() != DungeonMgr.DungeonKind.GuardianDG && BattleMgr.GetBattleType() == BattleMgr.BattleType.Stage)
             DungeonMgr.SetDungeonKind(DungeonMgr.DungeonKind.AwakenDG);
 
-        if (BattleMgr.GetBattleType() != BattleMgr.BattleType.Normal)
+        if (BattleMgr.GetBattleType() != BattleMgr.BattleType.Stage)
         {
             GameUIMgr.SOpenToast(LocalizationText.GetText("donot_changedg"), 2, 1);
             return;
@@ -150,7 +150,7 @@ public class EscrAwakenItem : EScrCell
             return;
         }
 
-        if (EnhanceMgr.GetAutoReroll() == false && BattleMgr.GetBattleType() == BattleMgr.BattleType.Normal)
+        if (EnhanceMgr.GetAutoReroll() == false && BattleMgr.GetBattleType() == BattleMgr.BattleType.Stage)
         {
             DungeonMgr.SPresetSetting(itemID);
             DungeonMgr.SetDungeonLevel(itemID);

@@ -5,7 +5,6 @@ using System.Text;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using DataTable = DB.DataTable;
 
 public static class FormatString
 {

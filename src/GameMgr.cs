@@ -64,11 +64,11 @@ public class GameMgr : MonoBehaviour
         GameUIMgr.SLocalize();
         ProfileMgr.SLocalize();
         GoodsInfo.SLocalize();
-        QuestMgr.SLocalize();
+        QuestMgr.SLocalize(true);
         MissionMgr.SLocalize();
         PvpMgr.SLocalize();
         GuardianMgr.SLocalize();
-        MaskMgr.SLocalize();
+        MaskMgr.SLocalize(true);
         SleepModeMgr.SLocalize();
 
         yield return null;

@@ -2,6 +2,7 @@ using TorbeLor;
 using System.Numerics;
 using TMPro;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using UnityEngine.UI;
 
 public class GoodsEfcItem : GoodsItem

@@ -1,5 +1,4 @@
 using System;
-using GramGames.FishSchool;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
 
