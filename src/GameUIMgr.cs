@@ -1,0 +1,506 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using DG.Tweening;
+using TorbeLor;
+
+public class GameUIMgr : MonoBehaviour
+{
+    private static GameUIMgr curMgr;
+
+    private const int I_TestLogMax = 10;
+
+    [Header("Main")]
+    [SerializeField] private Canvas canvasMain;
+    [SerializeField] private TextMeshProUGUI txtPlayerName;
+    [SerializeField] private TextMeshProUGUI txtPlayerTitle;
+    [SerializeField] private TextMeshProUGUI txtPlayerLv;
+    [SerializeField] private Image imgPlayerIcon;
+    [SerializeField] private GameObject goHotTime;
+    [SerializeField] private GameObject goMenu;
+    [SerializeField] private Canvas canvasLeft;
+    [SerializeField] private Canvas canvasRight;
+    [SerializeField] private Image imgFullBack;
+    [SerializeField] private TextMeshProUGUI txtTestLog;
+
+    [Header("Popup")]
+    [SerializeField] private Canvas canvasPopup;
+
+    private GameObject goPopup1;
+    private TextMeshProUGUI txtPopup1Title, txtPopup1Msg, txtPopup1Yes;
+    private System.Action actPopup1Yes;
+    private bool bPopup1Close;
+
+    private GameObject goPopup2;
+    private TextMeshProUGUI txtPopup2Title, txtPopup2Msg, txtPopup2Yes, txtPopup2No;
+    private System.Action actPopup2Yes, actPopup2No;
+
+    private GameObject goPopupCheckNet;
+    private TextMeshProUGUI txtCheckNetTitle, txtCheckNetMsg, txtCheckNetRetry;
+    private System.Action actCheckNetRetry;
+    private bool bCheckNetClose;
+
+    private GameObject goPopupGoods;
+    private TextMeshProUGUI txtGoodsTitle;
+    private GoodsItem[] goodsItems;
+    private System.Action actGoodsOk;
+
+    private GameObject goPopupOffline;
+    private TextMeshProUGUI txtOfflineTime;
+    private GoodsItem[] offlineItems;
+
+    private GameObject goPopupHelp;
+    private TextMeshProUGUI txtHelpMsg;
+
+    private GameObject goToast;
+    private TextMeshProUGUI txtToast;
+
+    private Queue<string> testLogs = new Queue<string>();
+
+    void Awake()
+    {
+        curMgr = this;
+    }
+
+    public static void SLocalize()
+    {
+        if (curMgr != null)
+        {
+            curMgr.Localize();
+        }
+    }
+
+    private void Localize()
+    {
+        Transform trfPopup = canvasPopup.transform;
+
+        goPopup1 = trfPopup.Find("popup1").gameObject;
+        txtPopup1Title = goPopup1.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
+        txtPopup1Msg = goPopup1.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
+        txtPopup1Yes = goPopup1.transform.Find("btnYes/txt").GetComponent<TextMeshProUGUI>();
+
+        goPopup2 = trfPopup.Find("popup2").gameObject;
+        txtPopup2Title = goPopup2.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
+        txtPopup2Msg = goPopup2.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
+        txtPopup2Yes = goPopup2.transform.Find("btnYes/txt").GetComponent<TextMeshProUGUI>();
+        txtPopup2No = goPopup2.transform.Find("btnNo/txt").GetComponent<TextMeshProUGUI>();
+
+        goPopupCheckNet = trfPopup.Find("popupCheckNet").gameObject;
+        txtCheckNetTitle = goPopupCheckNet.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
+        txtCheckNetMsg = goPopupCheckNet.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
+        txtCheckNetRetry = goPopupCheckNet.transform.Find("btnRetry/txt").GetComponent<TextMeshProUGUI>();
+
+        goPopupGoods = trfPopup.Find("popupGoods").gameObject;
+        txtGoodsTitle = goPopupGoods.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
+        goodsItems = goPopupGoods.transform.Find("goods").GetComponentsInChildren<GoodsItem>(true);
+        goPopupGoods.transform.Find("btnOk/txt").GetComponent<TextMeshProUGUI>().text = LocalizationText.GetText("all_confirm");
+
+        goPopupOffline = trfPopup.Find("popupOffline").gameObject;
+        goPopupOffline.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>().text = LocalizationText.GetText("offline_title");
+        txtOfflineTime = goPopupOffline.transform.Find("txtTime").GetComponent<TextMeshProUGUI>();
+        offlineItems = goPopupOffline.transform.Find("goods").GetComponentsInChildren<GoodsItem>(true);
+        goPopupOffline.transform.Find("btnOk/txt").GetComponent<TextMeshProUGUI>().text = LocalizationText.GetText("all_confirm");
+
+        goPopupHelp = trfPopup.Find("popupHelp").gameObject;
+        goPopupHelp.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>().text = LocalizationText.GetText("all_help");
+        txtHelpMsg = goPopupHelp.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
+
+        goToast = trfPopup.Find("toast").gameObject;
+        txtToast = goToast.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
+
+        txtTestLog.gameObject.SetActive(SettingMgr.SGetTest());
+    }
+
+    #region Player
+    public static void SSetPlayerName()
+    {
+        if (curMgr != null)
+        {
+            curMgr.txtPlayerName.text = DataHandler.PlayData.playerName;
+        }
+    }
+
+    public static void SSetPlayerTitle(int ititle)
+    {
+        if (curMgr != null)
+        {
+            curMgr.txtPlayerTitle.text = ititle != -1 ? LocalizationText.GetText("profile_title_name" + ititle) : LocalizationText.GetText("profile_empty_title");
+        }
+    }
+
+    public static void SSetPlayerIcon(int iicon)
+    {
+        if (curMgr != null)
+        {
+            curMgr.imgPlayerIcon.sprite = AddressableMgr.GetPlayerIcon(iicon);
+        }
+    }
+
+    public static void SSetPlayerLv()
+    {
+        if (curMgr != null)
+        {
+            curMgr.txtPlayerLv.text = FormatString.TextLv(DataHandler.PlayData.playerLv);
+        }
+    }
+    #endregion
+
+    #region Main
+    public static void SSetMainUiOn(bool bon)
+    {
+        if (curMgr != null)
+        {
+            curMgr.canvasMain.enabled = bon;
+        }
+    }
+
+    public static void SSetActiveHotTime(bool bactive)
+    {
+        if (curMgr != null)
+        {
+            curMgr.goHotTime.SetActive(bactive);
+        }
+    }
+
+    public void OnClickMenu()
+    {
+        goMenu.SetActive(!goMenu.activeSelf);
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+    }
+
+    public static void SCloseMenu()
+    {
+        if (curMgr != null)
+        {
+            curMgr.goMenu.SetActive(false);
+        }
+    }
+
+    public static void SOpenLeftPanel(params bool[] bpanels)
+    {
+        if (curMgr != null)
+        {
+            Transform trfLeft = curMgr.canvasLeft.transform;
+            for (int i = 0; i < trfLeft.childCount; i++)
+            {
+                trfLeft.GetChild(i).gameObject.SetActive(i < bpanels.Length && bpanels[i]);
+            }
+            curMgr.canvasLeft.enabled = true;
+        }
+    }
+
+    public static void SCloseLeftPanel()
+    {
+        if (curMgr != null)
+        {
+            curMgr.canvasLeft.enabled = false;
+        }
+    }
+
+    public static void SRightWindowClose()
+    {
+        if (curMgr != null)
+        {
+            curMgr.canvasRight.enabled = false;
+        }
+    }
+
+    public static void SFadeInFullBack(float ftime)
+    {
+        if (curMgr != null)
+        {
+            curMgr.CancelInvoke("HideFullBack");
+            curMgr.imgFullBack.color = Color.black;
+            curMgr.imgFullBack.gameObject.SetActive(true);
+            curMgr.imgFullBack.DOFade(0f, ftime);
+            curMgr.Invoke("HideFullBack", ftime);
+        }
+    }
+
+    private void HideFullBack()
+    {
+        imgFullBack.gameObject.SetActive(false);
+    }
+
+    public static void SPrintTestLog(string strlog)
+    {
+        if (curMgr != null)
+        {
+            curMgr.testLogs.Enqueue(strlog);
+            while (curMgr.testLogs.Count > I_TestLogMax)
+            {
+                curMgr.testLogs.Dequeue();
+            }
+            curMgr.txtTestLog.text = string.Join("\n", curMgr.testLogs);
+            curMgr.txtTestLog.gameObject.SetActive(SettingMgr.SGetTest());
+        }
+    }
+    #endregion
+
+    #region Popup
+    public static void SOpenPopup1Button(string strmsg, System.Action actionyes = null, string strtitle = null, string stryes = null, bool bclose = true, float ftime = 0f)
+    {
+        if (curMgr != null)
+        {
+            curMgr.OpenPopup1Button(strmsg, actionyes, strtitle, stryes, bclose, ftime);
+        }
+    }
+
+    private void OpenPopup1Button(string strmsg, System.Action actionyes, string strtitle, string stryes, bool bclose, float ftime)
+    {
+        CancelInvoke("ClosePopup1");
+        txtPopup1Title.text = strtitle ?? LocalizationText.GetText("all_notice");
+        txtPopup1Msg.text = strmsg;
+        txtPopup1Yes.text = stryes ?? LocalizationText.GetText("all_confirm");
+        actPopup1Yes = actionyes;
+        bPopup1Close = bclose;
+        goPopup1.SetActive(true);
+        if (ftime > 0f)
+        {
+            Invoke("ClosePopup1", ftime);
+        }
+    }
+
+    private void ClosePopup1()
+    {
+        goPopup1.SetActive(false);
+    }
+
+    public void OnClickPopup1Ok()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        System.Action action = actPopup1Yes;
+        if (bPopup1Close)
+        {
+            CancelInvoke("ClosePopup1");
+            ClosePopup1();
+        }
+        if (action != null)
+        {
+            action();
+        }
+    }
+
+    public static void SOpenPopup2Button(string strmsg, System.Action actionyes = null, System.Action actionno = null, string strtitle = null, string stryes = null, string strno = null)
+    {
+        if (curMgr != null)
+        {
+            curMgr.OpenPopup2Button(strmsg, actionyes, actionno, strtitle, stryes, strno);
+        }
+    }
+
+    private void OpenPopup2Button(string strmsg, System.Action actionyes, System.Action actionno, string strtitle, string stryes, string strno)
+    {
+        CancelInvoke("ClosePopup2");
+        txtPopup2Title.text = strtitle ?? LocalizationText.GetText("all_notice");
+        txtPopup2Msg.text = strmsg;
+        txtPopup2Yes.text = stryes ?? LocalizationText.GetText("all_confirm");
+        txtPopup2No.text = strno ?? LocalizationText.GetText("all_cancel");
+        actPopup2Yes = actionyes;
+        actPopup2No = actionno;
+        goPopup2.SetActive(true);
+    }
+
+    public static void SClosePopup2Button(int idelayms)
+    {
+        if (curMgr != null)
+        {
+            curMgr.Invoke("ClosePopup2", idelayms * 0.001f);
+        }
+    }
+
+    private void ClosePopup2()
+    {
+        goPopup2.SetActive(false);
+    }
+
+    public void OnClickPopup2Yes()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        System.Action action = actPopup2Yes;
+        ClosePopup2();
+        if (action != null)
+        {
+            action();
+        }
+    }
+
+    public void OnClickPopup2No()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        System.Action action = actPopup2No;
+        ClosePopup2();
+        if (action != null)
+        {
+            action();
+        }
+    }
+
+    public static void SOpenPopupCheckNet(string strmsg, System.Action actionyes = null, string strtitle = null, string stryes = null, bool bclose = true, float ftime = 0f)
+    {
+        if (curMgr != null)
+        {
+            curMgr.OpenPopupCheckNet(strmsg, actionyes, strtitle, stryes, bclose, ftime);
+        }
+    }
+
+    private void OpenPopupCheckNet(string strmsg, System.Action actionyes, string strtitle, string stryes, bool bclose, float ftime)
+    {
+        CancelInvoke("ClosePopupCheckNet");
+        txtCheckNetTitle.text = strtitle ?? LocalizationText.GetText("all_checknet");
+        txtCheckNetMsg.text = strmsg;
+        txtCheckNetRetry.text = stryes ?? LocalizationText.GetText("all_retry");
+        actCheckNetRetry = actionyes;
+        bCheckNetClose = bclose;
+        goPopupCheckNet.SetActive(true);
+        if (ftime > 0f)
+        {
+            Invoke("ClosePopupCheckNet", ftime);
+        }
+    }
+
+    private void ClosePopupCheckNet()
+    {
+        goPopupCheckNet.SetActive(false);
+    }
+
+    public void OnClickCheckNetRetry()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        System.Action action = actCheckNetRetry;
+        if (bCheckNetClose)
+        {
+            CancelInvoke("ClosePopupCheckNet");
+            ClosePopupCheckNet();
+        }
+        if (action != null)
+        {
+            action();
+        }
+    }
+
+    public static void SOpenPopupGoods(nGoods[] goods, string strtitle = null, System.Action actionok = null, float ftime = 0f)
+    {
+        if (curMgr != null)
+        {
+            curMgr.OpenPopupGoods(goods, strtitle, actionok, ftime);
+        }
+    }
+
+    private void OpenPopupGoods(nGoods[] goods, string strtitle, System.Action actionok, float ftime)
+    {
+        CancelInvoke("ClosePopupGoods");
+        txtGoodsTitle.text = strtitle ?? LocalizationText.GetText("all_reward");
+        SetGoodsItems(goodsItems, goods);
+        actGoodsOk = actionok;
+        goPopupGoods.SetActive(true);
+        if (ftime > 0f)
+        {
+            Invoke("ClosePopupGoods", ftime);
+        }
+    }
+
+    private void SetGoodsItems(GoodsItem[] items, IList<nGoods> goods)
+    {
+        for (int i = 0; i < items.Length; i++)
+        {
+            if (i < goods.Count)
+            {
+                items[i].gameObject.SetActive(true);
+                items[i].SetData(goods[i]);
+            }
+            else
+            {
+                items[i].gameObject.SetActive(false);
+            }
+        }
+    }
+
+    private void ClosePopupGoods()
+    {
+        goPopupGoods.SetActive(false);
+    }
+
+    public void OnClickPopupGoodsOk()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        System.Action action = actGoodsOk;
+        CancelInvoke("ClosePopupGoods");
+        ClosePopupGoods();
+        if (action != null)
+        {
+            action();
+        }
+    }
+
+    public static void SOpenPopupOffline(int itime, List<nGoods> rewards)
+    {
+        if (curMgr != null)
+        {
+            curMgr.OpenPopupOffline(itime, rewards);
+        }
+    }
+
+    private void OpenPopupOffline(int itime, List<nGoods> rewards)
+    {
+        txtOfflineTime.text = FormatString.StringFormat(LocalizationText.GetText("offline_time"), FormatString.TextTime(itime));
+        SetGoodsItems(offlineItems, rewards);
+        goPopupOffline.SetActive(true);
+    }
+
+    public void OnClickPopupOfflineOk()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        goPopupOffline.SetActive(false);
+    }
+
+    public static void SOpenHelp(string strmsg)
+    {
+        if (curMgr != null)
+        {
+            curMgr.txtHelpMsg.text = strmsg;
+            curMgr.goPopupHelp.SetActive(true);
+        }
+    }
+
+    public void OnClickHelpClose()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        goPopupHelp.SetActive(false);
+    }
+
+    public static void ClosePopupSet()
+    {
+        if (curMgr != null)
+        {
+            curMgr.CancelInvoke("ClosePopup1");
+            curMgr.CancelInvoke("ClosePopup2");
+            curMgr.CancelInvoke("ClosePopupCheckNet");
+            curMgr.CancelInvoke("ClosePopupGoods");
+            curMgr.goPopup1.SetActive(false);
+            curMgr.goPopup2.SetActive(false);
+            curMgr.goPopupCheckNet.SetActive(false);
+            curMgr.goPopupGoods.SetActive(false);
+            curMgr.goPopupOffline.SetActive(false);
+            curMgr.goPopupHelp.SetActive(false);
+        }
+    }
+
+    public static void SOpenToast(string strmsg, float ftime = 2f, int itype = 1)
+    {
+        if (curMgr != null)
+        {
+            curMgr.CancelInvoke("CloseToast");
+            curMgr.txtToast.text = strmsg;
+            curMgr.goToast.SetActive(true);
+            curMgr.Invoke("CloseToast", ftime);
+        }
+    }
+
+    private void CloseToast()
+    {
+        goToast.SetActive(false);
+    }
+    #endregion
+}

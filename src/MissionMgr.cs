@@ -1,0 +1,123 @@
+using UnityEngine;
+using TMPro;
+using TorbeLor;
+using IVServerFormat;
+
+public class MissionMgr : MonoBehaviour
+{
+    private static MissionMgr curMgr;
+
+    // mission n: clear stage I_StageBase + n
+    private const int I_StageBase = 100;
+
+    [SerializeField] private TextMeshProUGUI txtMainT;
+
+    private TextMeshProUGUI txtCond;
+    private GameObject goBadge;
+
+    private int iMissionId = 1;
+    private dQuest mission = new dQuest();
+
+    nIdLv SVMissionRequest = new nIdLv();
+
+    void Awake()
+    {
+        curMgr = this;
+        SetMission(1);
+    }
+
+    public static void SLocalize()
+    {
+        if (curMgr != null)
+        {
+            curMgr.Localize();
+        }
+    }
+
+    private void Localize()
+    {
+        txtMainT.text = LocalizationText.GetText("mission_title");
+        txtCond = txtMainT.transform.parent.Find("txtCond").GetComponent<TextMeshProUGUI>();
+        goBadge = txtMainT.transform.parent.Find("badge").gameObject;
+
+        RefreshMission();
+    }
+
+    private void SetMission(int id)
+    {
+        iMissionId = id;
+        mission.id = id;
+        mission.condType = eCondition.StageClear;
+        mission.condValue = I_StageBase + id;
+    }
+
+    private bool IsClear()
+    {
+        return DataHandler.isClearAchievements(new nAchivement(mission, eContentType.DailyQuest), 0) >= 1;
+    }
+
+    public static void SRefreshMission()
+    {
+        if (curMgr != null)
+        {
+            curMgr.RefreshMission();
+        }
+    }
+
+    private void RefreshMission()
+    {
+        if (txtCond == null)
+        {
+            return;
+        }
+        txtCond.text = FormatString.TextCondition(mission.condType, mission.condValue);
+        goBadge.SetActive(IsClear());
+    }
+
+    public static void SClearMission()
+    {
+        if (curMgr != null)
+        {
+            curMgr.ClearMission();
+        }
+    }
+
+    private void ClearMission()
+    {
+        if (!IsClear())
+        {
+            return;
+        }
+
+        CoverCamera.Hold();
+        SVMissionRequest = new nIdLv(iMissionId);
+        SvConnectManager.Instance.RequestSvPost(true, 0, UrlApi.GetUrl("mission/clear"), typeof(MissionClearReturn),
+                                                    AMissionClearSucc, AMissionClearFail, SVMissionRequest, true, true, -1);
+    }
+
+    void AMissionClearSucc(object result, object request)
+    {
+        MissionClearReturn rtn = result as MissionClearReturn;
+        if (rtn == null)
+        {
+            AMissionClearFail(new SvError(eErrorCode.NULL_OR_EMPTY), request);
+            return;
+        }
+
+        DataHandler.SetGoods(rtn.playCurrency, true);
+        if (rtn.rewards != null && rtn.rewards.Length > 0)
+        {
+            GameUIMgr.SOpenPopupGoods(rtn.rewards);
+        }
+        SetMission(rtn.missionId);
+
+        SingleMgr.CheckSaveData(true);
+        RefreshMission();
+        CoverCamera.Release();
+    }
+
+    void AMissionClearFail(SvError error, object request)
+    {
+        CoverCamera.Release();
+    }
+}

@@ -1,0 +1,8 @@
+public enum SoundName
+{
+    none = 0,
+    BtnPress,
+    GetGoods,
+    ReinforceFailed,
+    ReinforceSuccess,
+}

@@ -1,0 +1,7 @@
+namespace TorbeLor
+{
+    public enum eAchvCond
+    {
+        COMP = 1,
+    }
+}

@@ -1,0 +1,9 @@
+namespace TorbeLor
+{
+    public enum eBgEffect
+    {
+        None = 0,
+        BubbleBlue = 1,
+        BubbleWhite = 2,
+    }
+}

@@ -1,0 +1,8 @@
+namespace TorbeLor
+{
+    public enum eContentType
+    {
+        DailyQuest = 0,
+        RepeatQuest = 1,
+    }
+}

@@ -1,0 +1,7 @@
+namespace TorbeLor
+{
+    public enum eGoldType
+    {
+        g00_Access = 0,
+    }
+}

@@ -1,0 +1,7 @@
+namespace TorbeLor
+{
+    public enum ePropertyType
+    {
+        DIAMOND = 100,
+    }
+}
