@@ -136,7 +136,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
                 switch (battleType)
                 {
                     case BattleType.Stage:
-                        bChangeArea = !bRetry && DataHandler.PlayData.curStage >= DataHandler.Const.stageMax;
+                        bChangeArea = !bRetry && DataHandler.PlayData.curStage % 100 >= DataHandler.Const.stageMax;
                         DataHandler.ClearStage(!bRetry);
 
                         if (bChangeArea)
@@ -247,6 +247,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
 
                 return;
             }
+            return;
         }
 
         dotUnlock[goToContent].DORewind();

@@ -90,7 +90,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
         RouletteEventCoin
     }
 
-    private void PreparePvp(TorbeLor.dPvpSpec specmy, TorbeLor.dPvpSpec specenemy)
+    public void PreparePvp(TorbeLor.dPvpSpec specmy, TorbeLor.dPvpSpec specenemy)
     {        
         seqStartStage.Pause();
         seqDieStage.Pause();

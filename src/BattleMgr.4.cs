@@ -334,8 +334,10 @@ public partial class BattleMgr : SerializedMonoBehaviour
         CloseSuccessWindow();
         UnsummonMon();
         bClear = false;
+        isUnlockCheck = DataHandler.PlayData.curStage > DataHandler.PlayData.clearStage;
 
         InitStage();
+        SetSkillPreset();
         SetBg(DataHandler.GetArea(DataHandler.PlayData.curStage).bgId);
         ivChar.Summon(V3_CharOrigin, true);
         ivChar.SetStatus(BuffMgr.Instance.GetCharAtk(), BuffMgr.Instance.GetCharHp(), BuffMgr.Instance.GetCharCrtDam(),
@@ -352,10 +354,14 @@ public partial class BattleMgr : SerializedMonoBehaviour
         CreatureBase.SetBattlePause(false);
         IVCameraController.SSetTrace(true);
         doNotInterupt = false;
+        if (bAutoSkill)
+            QueueReadySkills();
     }
 
     void NextStage()
     {
+        if (isUnlockCheck)
+            ContentUnlockCheck(DataHandler.PlayData.clearStage);
         seqStartStage.Restart();
     }
 
@@ -366,6 +372,10 @@ public partial class BattleMgr : SerializedMonoBehaviour
         {
             ChangeBattleTypeNormal();
             DungeonMgr.OnOffBtnDungeonOut(false);
+        }
+        else if (isUnlockCheck)
+        {
+            ContentUnlockCheck(DataHandler.PlayData.clearStage);
         }
         seqStartStage.Restart();
     }
@@ -703,6 +713,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
 
     void FailStage()
     {
+        doNotInterupt = true;
         StopAllSkill();
         if (battleType == BattleType.Stage)
         {
@@ -861,14 +872,18 @@ public partial class BattleMgr : SerializedMonoBehaviour
         SetAutoUi();
 
         if (bAutoSkill)
-        {
-            for (int i = 0; i < DataHandler.I_SkillPresetCnt; i++)
-            {
-                if (iSkillIds[i] >= 0 && fSkillTicks[i] <= 0.0f)
-                    ivChar.AddSkillAvail(iSkillIds[i]);
-            }
-        }
+            QueueReadySkills();
         SoundMgr.PlaySfx(SoundName.BtnPress);
+    }
+
+    // skills whose cooldown ran out while nobody could use them
+    void QueueReadySkills()
+    {
+        for (int i = 0; i < DataHandler.I_SkillPresetCnt; i++)
+        {
+            if (iSkillIds[i] >= 0 && fSkillTicks[i] <= 0.0f)
+                ivChar.AddSkillAvail(iSkillIds[i]);
+        }
     }
 
     void SetAutoUi()

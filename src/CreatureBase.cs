@@ -170,11 +170,6 @@ public abstract class CreatureBase : MonoBehaviour
         return bFrontRight;
     }
 
-    public eCreatureClass GetCreatureClass()
-    {
-        return creatureClass;
-    }
-
     public bool IsBattleAvail()
     {
         return bDie == false && gameObject.activeSelf;
@@ -330,7 +325,7 @@ public abstract class CreatureBase : MonoBehaviour
         ChangeState(eState.die);
     }
 
-    protected virtual int SearchTargetIndex()
+    protected int SearchTargetIndex()
     {
         return battleMgr.GetTargetIndex(bFriendly, trfSelf);
     }
@@ -367,7 +362,7 @@ public abstract class CreatureBase : MonoBehaviour
         return fMov;
     }
 
-    protected virtual float MoveToTarget(float fdt)
+    protected float MoveToTarget(float fdt)
     {
         ChangeFront(v3TargetPos);
         Vector3 v3pos = trfSelf.position;
@@ -392,7 +387,7 @@ public abstract class CreatureBase : MonoBehaviour
         trfSelf.localScale = new Vector3(bFrontRight ? -fScale : fScale, fScale, 1f);
     }
 
-    protected virtual void CheckAttack()
+    protected void CheckAttack()
     {
         ChangeFront(v3TargetPos);
         ChangeState(eState.attack);
@@ -506,7 +501,7 @@ public abstract class CreatureBase : MonoBehaviour
     {
         if (e.Data.Name.Equals(ECheckAttack))
         {
-            if (bHit == false && bDie == false)
+            if (bHit == false && bDie == false && GetBattlePause() == false)
             {
                 bHit = true;
                 AttackDamage();
@@ -571,12 +566,12 @@ public abstract class CreatureBase : MonoBehaviour
         }
     }
 
-    protected virtual void CheckAttackState()
+    protected void CheckAttackState()
     {
         if (animState != eState.attack && animState != eState.attack2)
             return;
 
-        if (bHit == false && bDie == false)
+        if (bHit == false && bDie == false && GetBattlePause() == false)
         {
             bHit = true;
             AttackDamage();
@@ -585,7 +580,7 @@ public abstract class CreatureBase : MonoBehaviour
         SearchTarget();
     }
 
-    protected virtual void CheckSkillState()
+    protected void CheckSkillState()
     {
         if (animState != eState.skill)
             return;
@@ -621,7 +616,7 @@ public abstract class CreatureBase : MonoBehaviour
         SearchTarget();
     }
 
-    protected virtual void CheckWarp_outState()
+    protected void CheckWarp_outState()
     {
         if (animState == eState.warp_out)
             gameObject.SetActive(false);

@@ -9,7 +9,7 @@ public class HpBar : MonoBehaviour
     private Camera camUI;
     private RectTransform trfRoot;
     private Transform trfSelf;
-    private Image imgFill;
+    private Slider sldHp;
 
     private Transform trfTarget;
     private Vector2 v2Add;
@@ -20,7 +20,7 @@ public class HpBar : MonoBehaviour
         camUI = camui;
         trfRoot = trfroot;
         trfSelf = transform;
-        imgFill = trfSelf.Find("fill").GetComponent<Image>();
+        sldHp = GetComponent<Slider>();
     }
 
     // follows the target, v2add above its feet
@@ -34,7 +34,7 @@ public class HpBar : MonoBehaviour
 
     public void SetHp(float frate)
     {
-        imgFill.fillAmount = frate;
+        sldHp.value = frate;
     }
 
     public void Hide()
@@ -53,7 +53,14 @@ public class HpBar : MonoBehaviour
 
     private void LateUpdate()
     {
-        if (trfTarget != null)
-            Trace();
+        if (trfTarget == null)
+            return;
+
+        if (trfTarget.gameObject.activeSelf == false)
+        {
+            Hide();
+            return;
+        }
+        Trace();
     }
 }

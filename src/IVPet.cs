@@ -26,11 +26,6 @@ public class IVPet : CreatureBase
         OffPet();
     }
 
-    public int GetPetId()
-    {
-        return iPetId;
-    }
-
     public void SetPet(int ipetid)
     {
         if (ipetid == iPetId)

@@ -1015,7 +1015,6 @@ namespace UnityEngine
         static readonly List<(Object obj, float due)> s_DestroyQueue = new List<(Object, float)>();
         static readonly List<Action> s_NextFrame = new List<Action>();
         static readonly List<Action> s_ResetHooks = new List<Action>();
-        static bool s_Paused;
 
         // tweens, Addressables, Spine and other stand-ins listen here; called once per frame after coroutines and Invoke
         public static event Action<float> OnFrame;
@@ -1171,30 +1170,44 @@ namespace UnityEngine
 
             List<Action> next = s_NextFrame.ToList();
             s_NextFrame.Clear();
-            foreach (Action a in next) a();
+            foreach (Action a in next) Guarded(a);
 
             RunStarts();
             CallAll("Update");
             Coroutines.Resume(false);
             Invokes.Run();
-            OnFrame?.Invoke(Time.deltaTime);
+            if (OnFrame != null)
+            {
+                float dt = Time.deltaTime;
+                foreach (Action<float> h in OnFrame.GetInvocationList()) Guarded(() => h(dt));
+            }
             CallAll("LateUpdate");
             Coroutines.Resume(true);
             RunDestroys();
             Input.EndFrame();
         }
 
+        // an exception is logged and the frame goes on, as in Unity
+        static void Guarded(Action a)
+        {
+            try
+            {
+                a();
+            }
+            catch (Exception ex)
+            {
+                Debug.LogException(ex);
+            }
+        }
+
         // OnApplicationPause(bool) on every active behaviour
         public static void Pause(bool pause)
         {
-            s_Paused = pause;
             foreach (MonoBehaviour mb in LiveBehaviours())
             {
                 if (Lifecycle.Has(mb, "OnApplicationPause", 1)) Lifecycle.Call(mb, "OnApplicationPause", pause);
             }
         }
-
-        internal static bool Paused { get { return s_Paused; } }
 
         // destroys every object and clears all state so that a fresh scene can be built
         public static void Reset()
@@ -1223,7 +1236,6 @@ namespace UnityEngine
             Random.ResetState();
             Screen.ResetState();
             Application.ResetState();
-            s_Paused = false;
             IsPlaying = true;
             OnFrame = null;
             foreach (Action a in s_ResetHooks.ToList()) a();

@@ -11,6 +11,18 @@ namespace TorbeLor
         public static dSysGuardian[] LocalDatas()
         {
             dSysGuardian[] table = new dSysGuardian[1];
+            for (int i = 0; i < table.Length; i++)
+            {
+                table[i] = new dSysGuardian();
+                table[i].guardianType = i + 1;
+                table[i].levels = new dSysGuardianLevel[10];
+                for (int l = 0; l < table[i].levels.Length; l++)
+                {
+                    table[i].levels[l] = new dSysGuardianLevel();
+                    table[i].levels[l].lv = l + 1;
+                    table[i].levels[l].maxExp = 100 * (l + 1);
+                }
+            }
             return table;
         }
     }
