@@ -78,7 +78,8 @@ static class GameServer
 
     public class User
     {
-        public nSaveData save;                  // the last user/save, changed by each call
+        // the last user/save, changed by each call; a new user starts with a new account's data
+        public nSaveData save = new nSaveData() { playUser = new cPlayData(), playCurrency = new cGoodsData(), playRecordDaily = new cDailyRecord(), playRecordTotal = new cTotalRecord() };
         public DateTime dtDaily;
         public readonly Dictionary<int, cQuestDaily> dicDaily = new Dictionary<int, cQuestDaily>();
         public readonly Dictionary<int, cQuestRepeat> dicRepeat = new Dictionary<int, cQuestRepeat>();
@@ -142,13 +143,8 @@ static class GameServer
         return ctx.Response.Body.WriteAsync(body, 0, body.Length);
     }
 
-    // every call but user/save works on what the last save sent
     static cGoodsData Currency(User user)
     {
-        if (user.save == null)
-        {
-            throw new SvFail(eErrorCode.EMPTY_DATA, "no save of this user yet");
-        }
         return user.save.playCurrency;
     }
 
@@ -210,28 +206,6 @@ static class GameServer
         return play;
     }
 
-    // progress as the last save shows it (the daily clear count is the daily quests completed here);
-    // -1: a condition the save doesn't show, accepted as the client checked it
-    static long QuestValue(User user, dQuest quest, bool bdaily)
-    {
-        cDailyRecord daily = user.save.playRecordDaily;
-        cTotalRecord total = user.save.playRecordTotal;
-        switch (quest.condType)
-        {
-            case eCondition.StageClear:
-                return user.save.playUser.clearStage;
-            case eCondition.MonsterCnt:
-                return bdaily ? daily.monsterKill : total.monsterKill;
-            case eCondition.PlayTimeM:
-                return bdaily ? daily.playTime : total.playTime;
-            case eCondition.PlayAtttend:
-                return bdaily ? daily.attendCnt : total.attendCnt;
-            case eCondition.DailyQuestClear:
-                return bdaily ? sysDailys.Count(x => DailyPlay(user, x.id).cond == (int)eAchvCond.COMP) : total.clearDailyQuest;
-        }
-        return -1;
-    }
-
     static bool ClaimDaily(User user, int id)
     {
         dQuest quest = Array.Find(sysDailys, x => x.id == id);
@@ -239,10 +213,8 @@ static class GameServer
         {
             throw new SvFail(eErrorCode.BAD_REQUEST_VALIDATION, "no daily quest " + id);
         }
-        Currency(user);
         cQuestDaily play = DailyPlay(user, id);
-        long ivalue = QuestValue(user, quest, true);
-        if (play.cond == (int)eAchvCond.COMP || (ivalue >= 0 && ivalue < quest.condValue))
+        if (play.cond == (int)eAchvCond.COMP)
         {
             return false;
         }
@@ -251,7 +223,7 @@ static class GameServer
         return true;
     }
 
-    // rounds taken: at most icnt, and no more than the saved progress holds
+    // the client checks the progress; the server takes the rounds it asks
     static int ClaimRepeat(User user, int id, int icnt)
     {
         dQuest quest = Array.Find(sysRepeats, x => x.id == id);
@@ -259,17 +231,13 @@ static class GameServer
         {
             throw new SvFail(eErrorCode.BAD_REQUEST_VALIDATION, "no repeat quest " + id);
         }
-        Currency(user);
-        cQuestRepeat play = RepeatPlay(user, id);
-        long ivalue = QuestValue(user, quest, false);
-        int iround = ivalue < 0 ? icnt : (int)Math.Min(icnt, ivalue / quest.condValue - play.cnt);
-        if (iround <= 0)
+        if (icnt <= 0)
         {
             return 0;
         }
-        play.cnt += iround;
-        AddRewards(user.save.playCurrency, quest.rewards, iround);
-        return iround;
+        RepeatPlay(user, id).cnt += icnt;
+        AddRewards(user.save.playCurrency, quest.rewards, icnt);
+        return icnt;
     }
 
     public static object QuestDaily(User user, nIdLv request)
@@ -316,7 +284,6 @@ static class GameServer
     // grow mission quests: each id rewards once
     public static object QuestGrow(User user, nIdLv request)
     {
-        Currency(user);
         if (!user.setGrow.Add(request.sid))
         {
             throw new SvFail(eErrorCode.UNABLE_REWARD, "grow quest " + request.sid + " already taken");
@@ -394,7 +361,6 @@ static class GameServer
     // boxes as the last save counts them
     public static object BagUse(User user, nIdCnt request)
     {
-        Currency(user);
         nIdCnt box = user.save.playBox == null ? null : Array.Find(user.save.playBox, x => x.sid == request.sid);
         if (request.cnt <= 0 || box == null || box.cnt < request.cnt)
         {
@@ -407,7 +373,6 @@ static class GameServer
     // tickets as the last save counts them
     public static object EventTrade(User user, nIdCnt request)
     {
-        Currency(user);
         if (sysTrade.id == 0 || request.sid != sysTrade.id || request.cnt <= 0 || request.cnt % I_TradeCost != 0)
         {
             throw new SvFail(eErrorCode.BAD_REQUEST_VALIDATION, "no trade " + request.sid + " of " + request.cnt);
@@ -423,7 +388,6 @@ static class GameServer
     // a mission cleared again gives nothing; the answer names the mission now open
     public static object MissionClear(User user, nIdLv request)
     {
-        Currency(user);
         if (user.save.playUser.clearStage < I_MissionStage + request.sid)
         {
             throw new SvFail(eErrorCode.NOT_MATCHED_STAGE, "stage " + (I_MissionStage + request.sid) + " not cleared");
