@@ -225,6 +225,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
 
         srSkillFade.enabled = false;
 
+        Localize();
         InitSequence();
     }
 
