@@ -5,7 +5,8 @@
 // -  inactive;  *N  N copies;  &t  the components, values and children of the template line "$t" (not built itself);
 // member=value  a field or property of the line's first component that has it (then Transform, GameObject):
 //   numbers, bool (1/0), enums by name, strings, vectors and colors "x,y,z", a Sprite or Material (blank, named value),
-//   arrays "a,b,c"; a.b=value sets member b of member a;
+//   arrays "a,b,c"; a.b=value sets member b of member a, a[i].b=value that of element i of array a (grown to fit);
+//   a UnityEvent member takes Method or Method:arg, a public method of the line's component (each token adds a call);
 // >Owner.field  puts this object (or its component of the field's type) in that field of the nearest Owner
 //   component above (or on) this object, else the first in the scene: arrays and lists get it appended,
 //   dictionaries at [key];
@@ -182,23 +183,52 @@ public static class Scene
         return null;
     }
 
-    // "a.b=v": member b of the struct or object in member a
-    static void SetMember(List<object> targets, string name, string value)
+    // "a.b=v": member b of the struct or object in member a; "a[i].b=v": of element i of array a; owner: the line's component
+    static void SetMember(List<object> targets, string name, string value, object owner = null)
     {
         string[] path = name.Split('.', 2);
+        int br = path[0].IndexOf('[');
+        string member = br > 0 ? path[0].Substring(0, br) : path[0];
         foreach (object target in targets)
         {
-            FieldInfo f = FindField(target.GetType(), path[0]);
-            PropertyInfo p = f == null ? target.GetType().GetProperty(path[0], F_All) : null;
+            FieldInfo f = FindField(target.GetType(), member);
+            PropertyInfo p = f == null ? target.GetType().GetProperty(member, F_All) : null;
             if (f == null && (p == null || !p.CanWrite)) continue;
             Type mt = f != null ? f.FieldType : p.PropertyType;
-            object v = path.Length == 1 ? Convert(value, mt) : f != null ? f.GetValue(target) : p.GetValue(target);
-            if (path.Length > 1) SetMember(new List<object> { v }, path[1], value);
+            object v = path.Length == 1 && mt != typeof(UnityEvent) ? Convert(value, mt) : f != null ? f.GetValue(target) : p.GetValue(target);
+            if (br > 0)
+            {
+                int index = int.Parse(path[0].Substring(br + 1, path[0].Length - br - 2));
+                Array arr = (Array)v ?? Array.CreateInstance(mt.GetElementType(), 0);
+                if (arr.Length <= index)
+                {
+                    Array grown = Array.CreateInstance(mt.GetElementType(), index + 1);
+                    arr.CopyTo(grown, 0);
+                    arr = grown;
+                }
+                object elem = arr.GetValue(index) ?? Activator.CreateInstance(mt.GetElementType());
+                SetMember(new List<object> { elem }, path[1], value, owner ?? target);
+                arr.SetValue(elem, index);
+                v = arr;
+            }
+            else if (path.Length > 1) SetMember(new List<object> { v }, path[1], value, owner ?? target);
+            else if (mt == typeof(UnityEvent)) v = Listen((UnityEvent)v ?? new UnityEvent(), owner ?? target, value);
             if (f != null) f.SetValue(target, v);
             else p.SetValue(target, v);
             return;
         }
         throw new Exception("scene: no member " + name);
+    }
+
+    // a persistent call of the event: "Method" or "Method:arg" on the component
+    static UnityEvent Listen(UnityEvent ev, object owner, string value)
+    {
+        string[] mv = value.Split(':', 2);
+        MethodInfo m = owner.GetType().GetMethods().FirstOrDefault(x => x.Name == mv[0] && x.GetParameters().Length == mv.Length - 1)
+            ?? throw new Exception("scene: no method " + value);
+        object[] args = mv.Length == 1 ? new object[0] : new[] { Convert(mv[1], m.GetParameters()[0].ParameterType) };
+        ev.AddListener(() => m.Invoke(owner, args));
+        return ev;
     }
 
     public static object Convert(string s, Type t)

@@ -963,16 +963,11 @@ public partial class BattleMgr : SerializedMonoBehaviour
         foreach (IVSkill skill in dicIvSkillEnemy.Values)
             skill.StopSkill();
 
+        // a summon goes with its stopped skill (left out, it would warp out at its next summon)
         for (int i = 0; i < ivsummons.Length; i++)
-        {
-            if (ivsummons[i].gameObject.activeSelf)
-                ivsummons[i].ForceUnSummon();
-        }
+            ivsummons[i].gameObject.SetActive(false);
         for (int i = 0; i < ivsummonsEnemy.Length; i++)
-        {
-            if (ivsummonsEnemy[i].gameObject.activeSelf)
-                ivsummonsEnemy[i].ForceUnSummon();
-        }
+            ivsummonsEnemy[i].gameObject.SetActive(false);
 
         curSkill = null;
         iUseSkillid = -1;

@@ -80,7 +80,7 @@ public abstract class CreatureBase : MonoBehaviour
     protected float fTargetDistance = 9999f;
     protected float fSearchTick = 0f;
     protected float fAttackTick = 0f;
-    protected int iIsDamaged = -1;
+    protected int iIsDamaged = int.MinValue;
 
     protected float fStunTime;
     protected float fDecMoveTime, fDecMoveValue;
@@ -141,7 +141,7 @@ public abstract class CreatureBase : MonoBehaviour
         fTargetDistance = 9999f;
         fSearchTick = 0f;
         fAttackTick = 0f;
-        iIsDamaged = -1;
+        iIsDamaged = int.MinValue;
         fStunTime = 0f;
         fDecMoveTime = 0f;
         fDecMoveValue = 0f;

@@ -67,7 +67,7 @@ public class IVSkill : MonoBehaviour
 	protected Transform							trfTrace;					//따라다닐 타겟트랜스폼
 	protected float								fCrtDam;					//크리티컬 대미지
 	protected int								iCrtRate;					//크리티컬 확률
-	protected float								fRate;						//대미지 비율
+	[SerializeField] protected float								fRate;						//대미지 비율
 	protected float								fPierce;					//관통 거리
 	protected BigInteger						biDebuffValue;				//디버프 혹은 패시브 값
 	protected float								fDebuffTime;				//디버프 적용 시간
