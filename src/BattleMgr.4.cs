@@ -333,6 +333,9 @@ public partial class BattleMgr : SerializedMonoBehaviour
         imgBattleCover.color = Color.black;
         imgBattleCover.gameObject.SetActive(true);
         CloseSuccessWindow();
+        // a stage pays gold and exp: the cells a dungeon reward changed show those two again
+        for (int i = 0; i < stageSuccessGoodsItem.Length; i++)
+            stageSuccessGoodsItem[i].gameObject.SetActive(i < 2);
         UnsummonMon();
         bClear = false;
         isUnlockCheck = DataHandler.PlayData.curStage > DataHandler.PlayData.clearStage;

@@ -125,7 +125,10 @@ namespace EnhancedUI.EnhancedScroller
                     return recycled;
                 }
             }
+            // a prefab asset is active: its copy is, under the container
             EnhancedScrollerCellView cell = Instantiate(cellPrefab);
+            cell.transform.SetParent(Container, false);
+            cell.gameObject.SetActive(true);
             prefabOfCell[cell] = cellPrefab;
             cell.InitCell();
             return cell;
