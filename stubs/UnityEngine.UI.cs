@@ -161,11 +161,16 @@ namespace UnityEngine.UI
         {
             get
             {
-                return IsInteractable() ? SelectionState.Normal : SelectionState.Disabled;
+                return !IsInteractable() ? SelectionState.Disabled : bPointerDown ? SelectionState.Pressed : SelectionState.Normal;
             }
         }
 
         protected virtual void OnEnable() { DoStateTransition(currentSelectionState, true); }
+
+        // the event system's press and release of the pointer over this control
+        bool bPointerDown;
+        public virtual void OnPointerDown(PointerEventData eventData) { bPointerDown = true; OnSetProperty(); }
+        public virtual void OnPointerUp(PointerEventData eventData) { bPointerDown = false; OnSetProperty(); }
 
 
         void OnSetProperty()
