@@ -392,9 +392,10 @@ public class GameUIMgr : MonoBehaviour
     {
         CancelInvoke("ClosePopupGoods");
         txtGoodsTitle.text = strtitle ?? LocalizationText.GetText("all_reward");
+        // active first: a goods item finds its stars when it is first set
+        goPopupGoods.SetActive(true);
         SetGoodsItems(goodsItems, goods);
         actGoodsOk = actionok;
-        goPopupGoods.SetActive(true);
         if (ftime > 0f)
         {
             Invoke("ClosePopupGoods", ftime);
@@ -445,8 +446,8 @@ public class GameUIMgr : MonoBehaviour
     private void OpenPopupOffline(int itime, List<nGoods> rewards)
     {
         txtOfflineTime.text = FormatString.StringFormat(LocalizationText.GetText("offline_time"), FormatString.TextTime(itime));
-        SetGoodsItems(offlineItems, rewards);
         goPopupOffline.SetActive(true);
+        SetGoodsItems(offlineItems, rewards);
     }
 
     public void OnClickPopupOfflineOk()
