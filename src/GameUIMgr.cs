@@ -27,19 +27,7 @@ public class GameUIMgr : MonoBehaviour
     [Header("Popup")]
     [SerializeField] private Canvas canvasPopup;
 
-    private GameObject goPopup1;
-    private TextMeshProUGUI txtPopup1Title, txtPopup1Msg, txtPopup1Yes;
-    private System.Action actPopup1Yes;
-    private bool bPopup1Close;
-
-    private GameObject goPopup2;
-    private TextMeshProUGUI txtPopup2Title, txtPopup2Msg, txtPopup2Yes, txtPopup2No;
-    private System.Action actPopup2Yes, actPopup2No;
-
-    private GameObject goPopupCheckNet;
-    private TextMeshProUGUI txtCheckNetTitle, txtCheckNetMsg, txtCheckNetRetry;
-    private System.Action actCheckNetRetry;
-    private bool bCheckNetClose;
+    private PopupSet popupSet;
 
     private GameObject goPopupGoods;
     private TextMeshProUGUI txtGoodsTitle;
@@ -52,9 +40,6 @@ public class GameUIMgr : MonoBehaviour
 
     private GameObject goPopupHelp;
     private TextMeshProUGUI txtHelpMsg;
-
-    private GameObject goToast;
-    private TextMeshProUGUI txtToast;
 
     private Queue<string> testLogs = new Queue<string>();
 
@@ -75,21 +60,8 @@ public class GameUIMgr : MonoBehaviour
     {
         Transform trfPopup = canvasPopup.transform;
 
-        goPopup1 = trfPopup.Find("popup1").gameObject;
-        txtPopup1Title = goPopup1.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
-        txtPopup1Msg = goPopup1.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
-        txtPopup1Yes = goPopup1.transform.Find("btnYes/txt").GetComponent<TextMeshProUGUI>();
-
-        goPopup2 = trfPopup.Find("popup2").gameObject;
-        txtPopup2Title = goPopup2.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
-        txtPopup2Msg = goPopup2.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
-        txtPopup2Yes = goPopup2.transform.Find("btnYes/txt").GetComponent<TextMeshProUGUI>();
-        txtPopup2No = goPopup2.transform.Find("btnNo/txt").GetComponent<TextMeshProUGUI>();
-
-        goPopupCheckNet = trfPopup.Find("popupCheckNet").gameObject;
-        txtCheckNetTitle = goPopupCheckNet.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
-        txtCheckNetMsg = goPopupCheckNet.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
-        txtCheckNetRetry = goPopupCheckNet.transform.Find("btnRetry/txt").GetComponent<TextMeshProUGUI>();
+        popupSet = canvasPopup.GetComponent<PopupSet>();
+        popupSet.Localize();
 
         goPopupGoods = trfPopup.Find("popupGoods").gameObject;
         txtGoodsTitle = goPopupGoods.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
@@ -105,9 +77,6 @@ public class GameUIMgr : MonoBehaviour
         goPopupHelp = trfPopup.Find("popupHelp").gameObject;
         goPopupHelp.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>().text = LocalizationText.GetText("all_help");
         txtHelpMsg = goPopupHelp.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
-
-        goToast = trfPopup.Find("toast").gameObject;
-        txtToast = goToast.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
 
         txtTestLog.gameObject.SetActive(SettingMgr.SGetTest());
     }
@@ -243,42 +212,7 @@ public class GameUIMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.OpenPopup1Button(strmsg, actionyes, strtitle, stryes, bclose, ftime);
-        }
-    }
-
-    private void OpenPopup1Button(string strmsg, System.Action actionyes, string strtitle, string stryes, bool bclose, float ftime)
-    {
-        CancelInvoke("ClosePopup1");
-        txtPopup1Title.text = strtitle ?? LocalizationText.GetText("all_notice");
-        txtPopup1Msg.text = strmsg;
-        txtPopup1Yes.text = stryes ?? LocalizationText.GetText("all_confirm");
-        actPopup1Yes = actionyes;
-        bPopup1Close = bclose;
-        goPopup1.SetActive(true);
-        if (ftime > 0f)
-        {
-            Invoke("ClosePopup1", ftime);
-        }
-    }
-
-    private void ClosePopup1()
-    {
-        goPopup1.SetActive(false);
-    }
-
-    public void OnClickPopup1Ok()
-    {
-        SoundMgr.PlaySfx(SoundName.BtnPress);
-        System.Action action = actPopup1Yes;
-        if (bPopup1Close)
-        {
-            CancelInvoke("ClosePopup1");
-            ClosePopup1();
-        }
-        if (action != null)
-        {
-            action();
+            curMgr.popupSet.OpenPopup1Button(strmsg, actionyes, strtitle, stryes, bclose, ftime);
         }
     }
 
@@ -286,54 +220,15 @@ public class GameUIMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.OpenPopup2Button(strmsg, actionyes, actionno, strtitle, stryes, strno);
+            curMgr.popupSet.OpenPopup2Button(strmsg, actionyes, actionno, strtitle, stryes, strno);
         }
-    }
-
-    private void OpenPopup2Button(string strmsg, System.Action actionyes, System.Action actionno, string strtitle, string stryes, string strno)
-    {
-        CancelInvoke("ClosePopup2");
-        txtPopup2Title.text = strtitle ?? LocalizationText.GetText("all_notice");
-        txtPopup2Msg.text = strmsg;
-        txtPopup2Yes.text = stryes ?? LocalizationText.GetText("all_confirm");
-        txtPopup2No.text = strno ?? LocalizationText.GetText("all_cancel");
-        actPopup2Yes = actionyes;
-        actPopup2No = actionno;
-        goPopup2.SetActive(true);
     }
 
     public static void SClosePopup2Button(int idelayms)
     {
         if (curMgr != null)
         {
-            curMgr.Invoke("ClosePopup2", idelayms * 0.001f);
-        }
-    }
-
-    private void ClosePopup2()
-    {
-        goPopup2.SetActive(false);
-    }
-
-    public void OnClickPopup2Yes()
-    {
-        SoundMgr.PlaySfx(SoundName.BtnPress);
-        System.Action action = actPopup2Yes;
-        ClosePopup2();
-        if (action != null)
-        {
-            action();
-        }
-    }
-
-    public void OnClickPopup2No()
-    {
-        SoundMgr.PlaySfx(SoundName.BtnPress);
-        System.Action action = actPopup2No;
-        ClosePopup2();
-        if (action != null)
-        {
-            action();
+            curMgr.popupSet.ClosePopup2(idelayms);
         }
     }
 
@@ -341,42 +236,7 @@ public class GameUIMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.OpenPopupCheckNet(strmsg, actionyes, strtitle, stryes, bclose, ftime);
-        }
-    }
-
-    private void OpenPopupCheckNet(string strmsg, System.Action actionyes, string strtitle, string stryes, bool bclose, float ftime)
-    {
-        CancelInvoke("ClosePopupCheckNet");
-        txtCheckNetTitle.text = strtitle ?? LocalizationText.GetText("all_checknet");
-        txtCheckNetMsg.text = strmsg;
-        txtCheckNetRetry.text = stryes ?? LocalizationText.GetText("all_retry");
-        actCheckNetRetry = actionyes;
-        bCheckNetClose = bclose;
-        goPopupCheckNet.SetActive(true);
-        if (ftime > 0f)
-        {
-            Invoke("ClosePopupCheckNet", ftime);
-        }
-    }
-
-    private void ClosePopupCheckNet()
-    {
-        goPopupCheckNet.SetActive(false);
-    }
-
-    public void OnClickCheckNetRetry()
-    {
-        SoundMgr.PlaySfx(SoundName.BtnPress);
-        System.Action action = actCheckNetRetry;
-        if (bCheckNetClose)
-        {
-            CancelInvoke("ClosePopupCheckNet");
-            ClosePopupCheckNet();
-        }
-        if (action != null)
-        {
-            action();
+            curMgr.popupSet.OpenPopupCheckNet(strmsg, actionyes, strtitle, stryes, bclose, ftime);
         }
     }
 
@@ -475,13 +335,8 @@ public class GameUIMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.CancelInvoke("ClosePopup1");
-            curMgr.CancelInvoke("ClosePopup2");
-            curMgr.CancelInvoke("ClosePopupCheckNet");
+            curMgr.popupSet.CloseAll();
             curMgr.CancelInvoke("ClosePopupGoods");
-            curMgr.goPopup1.SetActive(false);
-            curMgr.goPopup2.SetActive(false);
-            curMgr.goPopupCheckNet.SetActive(false);
             curMgr.goPopupGoods.SetActive(false);
             curMgr.goPopupOffline.SetActive(false);
             curMgr.goPopupHelp.SetActive(false);
@@ -492,16 +347,8 @@ public class GameUIMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.CancelInvoke("CloseToast");
-            curMgr.txtToast.text = strmsg;
-            curMgr.goToast.SetActive(true);
-            curMgr.Invoke("CloseToast", ftime);
+            curMgr.popupSet.OpenToast(strmsg, ftime);
         }
-    }
-
-    private void CloseToast()
-    {
-        goToast.SetActive(false);
     }
     #endregion
 }

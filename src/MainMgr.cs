@@ -11,22 +11,7 @@ public class MainMgr : MonoBehaviour
     private GameObject goBtnGuest;
     private TextMeshProUGUI txtState;
 
-    private GameObject goPopup1;
-    private TextMeshProUGUI txtPopup1Title, txtPopup1Msg, txtPopup1Yes;
-    private System.Action actPopup1Yes;
-    private bool bPopup1Close;
-
-    private GameObject goPopup2;
-    private TextMeshProUGUI txtPopup2Title, txtPopup2Msg, txtPopup2Yes, txtPopup2No;
-    private System.Action actPopup2Yes, actPopup2No;
-
-    private GameObject goPopupCheckNet;
-    private TextMeshProUGUI txtCheckNetTitle, txtCheckNetMsg, txtCheckNetRetry;
-    private System.Action actCheckNetRetry;
-    private bool bCheckNetClose;
-
-    private GameObject goToast;
-    private TextMeshProUGUI txtToast;
+    private PopupSet popupSet;
 
     void Awake()
     {
@@ -47,26 +32,8 @@ public class MainMgr : MonoBehaviour
         goBtnGuest.transform.Find("txt").GetComponent<TextMeshProUGUI>().text = LocalizationText.GetText("login_guest");
         txtState = canvasLogin.transform.Find("txtState").GetComponent<TextMeshProUGUI>();
 
-        Transform trfPopup = canvasPopup.transform;
-
-        goPopup1 = trfPopup.Find("popup1").gameObject;
-        txtPopup1Title = goPopup1.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
-        txtPopup1Msg = goPopup1.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
-        txtPopup1Yes = goPopup1.transform.Find("btnYes/txt").GetComponent<TextMeshProUGUI>();
-
-        goPopup2 = trfPopup.Find("popup2").gameObject;
-        txtPopup2Title = goPopup2.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
-        txtPopup2Msg = goPopup2.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
-        txtPopup2Yes = goPopup2.transform.Find("btnYes/txt").GetComponent<TextMeshProUGUI>();
-        txtPopup2No = goPopup2.transform.Find("btnNo/txt").GetComponent<TextMeshProUGUI>();
-
-        goPopupCheckNet = trfPopup.Find("popupCheckNet").gameObject;
-        txtCheckNetTitle = goPopupCheckNet.transform.Find("txtTitle").GetComponent<TextMeshProUGUI>();
-        txtCheckNetMsg = goPopupCheckNet.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
-        txtCheckNetRetry = goPopupCheckNet.transform.Find("btnRetry/txt").GetComponent<TextMeshProUGUI>();
-
-        goToast = trfPopup.Find("toast").gameObject;
-        txtToast = goToast.transform.Find("txtMsg").GetComponent<TextMeshProUGUI>();
+        popupSet = canvasPopup.GetComponent<PopupSet>();
+        popupSet.Localize();
     }
 
     public static bool IsMain()
@@ -130,41 +97,7 @@ public class MainMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.OpenPopup1Button(strmsg, actionyes, strtitle, stryes, bclose, ftime);
-        }
-    }
-
-    private void OpenPopup1Button(string strmsg, System.Action actionyes, string strtitle, string stryes, bool bclose, float ftime)
-    {
-        CancelInvoke("ClosePopup1");
-        txtPopup1Title.text = strtitle ?? LocalizationText.GetText("all_notice");
-        txtPopup1Msg.text = strmsg;
-        txtPopup1Yes.text = stryes ?? LocalizationText.GetText("all_confirm");
-        actPopup1Yes = actionyes;
-        bPopup1Close = bclose;
-        goPopup1.SetActive(true);
-        if (ftime > 0f)
-        {
-            Invoke("ClosePopup1", ftime);
-        }
-    }
-
-    private void ClosePopup1()
-    {
-        goPopup1.SetActive(false);
-    }
-
-    public void OnClickPopup1Ok()
-    {
-        System.Action action = actPopup1Yes;
-        if (bPopup1Close)
-        {
-            CancelInvoke("ClosePopup1");
-            ClosePopup1();
-        }
-        if (action != null)
-        {
-            action();
+            curMgr.popupSet.OpenPopup1Button(strmsg, actionyes, strtitle, stryes, bclose, ftime);
         }
     }
 
@@ -172,38 +105,7 @@ public class MainMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.OpenPopup2Button(strmsg, actionyes, actionno, strtitle, stryes, strno);
-        }
-    }
-
-    private void OpenPopup2Button(string strmsg, System.Action actionyes, System.Action actionno, string strtitle, string stryes, string strno)
-    {
-        txtPopup2Title.text = strtitle ?? LocalizationText.GetText("all_notice");
-        txtPopup2Msg.text = strmsg;
-        txtPopup2Yes.text = stryes ?? LocalizationText.GetText("all_confirm");
-        txtPopup2No.text = strno ?? LocalizationText.GetText("all_cancel");
-        actPopup2Yes = actionyes;
-        actPopup2No = actionno;
-        goPopup2.SetActive(true);
-    }
-
-    public void OnClickPopup2Yes()
-    {
-        System.Action action = actPopup2Yes;
-        goPopup2.SetActive(false);
-        if (action != null)
-        {
-            action();
-        }
-    }
-
-    public void OnClickPopup2No()
-    {
-        System.Action action = actPopup2No;
-        goPopup2.SetActive(false);
-        if (action != null)
-        {
-            action();
+            curMgr.popupSet.OpenPopup2Button(strmsg, actionyes, actionno, strtitle, stryes, strno);
         }
     }
 
@@ -211,41 +113,7 @@ public class MainMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.OpenPopupCheckNet(strmsg, actionyes, strtitle, stryes, bclose, ftime);
-        }
-    }
-
-    private void OpenPopupCheckNet(string strmsg, System.Action actionyes, string strtitle, string stryes, bool bclose, float ftime)
-    {
-        CancelInvoke("ClosePopupCheckNet");
-        txtCheckNetTitle.text = strtitle ?? LocalizationText.GetText("all_checknet");
-        txtCheckNetMsg.text = strmsg;
-        txtCheckNetRetry.text = stryes ?? LocalizationText.GetText("all_retry");
-        actCheckNetRetry = actionyes;
-        bCheckNetClose = bclose;
-        goPopupCheckNet.SetActive(true);
-        if (ftime > 0f)
-        {
-            Invoke("ClosePopupCheckNet", ftime);
-        }
-    }
-
-    private void ClosePopupCheckNet()
-    {
-        goPopupCheckNet.SetActive(false);
-    }
-
-    public void OnClickCheckNetRetry()
-    {
-        System.Action action = actCheckNetRetry;
-        if (bCheckNetClose)
-        {
-            CancelInvoke("ClosePopupCheckNet");
-            ClosePopupCheckNet();
-        }
-        if (action != null)
-        {
-            action();
+            curMgr.popupSet.OpenPopupCheckNet(strmsg, actionyes, strtitle, stryes, bclose, ftime);
         }
     }
 
@@ -253,16 +121,8 @@ public class MainMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.CancelInvoke("CloseToast");
-            curMgr.txtToast.text = strmsg;
-            curMgr.goToast.SetActive(true);
-            curMgr.Invoke("CloseToast", ftime);
+            curMgr.popupSet.OpenToast(strmsg, ftime);
         }
-    }
-
-    private void CloseToast()
-    {
-        goToast.SetActive(false);
     }
     #endregion
 }

@@ -83,7 +83,7 @@ public class ErrorPathTests : SceneTest
         StartGame();
         Assert.False(Active("GameUIMgr/Popup/popupOffline"));
         Assert.True(Active("GameUIMgr/Popup/popup2"));
-        Do("click GameUIMgr.OnClickPopup2Yes");
+        Do("click PopupSet.OnClickPopup2Yes");
         Assert.Equal("Away for 24:00:00", Text("GameUIMgr/Popup/popupOffline/txtTime"));
         Assert.Equal(DataHandler.GetArea(0).gold * 1440, DataHandler.Goods.gold);
     }

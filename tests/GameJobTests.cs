@@ -197,7 +197,7 @@ public class GameJobTests : SceneTest
         Do("wait 0.034");
         Obj("BagMgr/UI/panels/consume/list/Container/Cell0000").GetComponent<EScrConsume>().OnBtnSelect(0);
         Assert.True(Active("GameUIMgr/Popup/popup2"));
-        Do("click GameUIMgr.OnClickPopup2Yes", "wait 0.2");
+        Do("click PopupSet.OnClickPopup2Yes", "wait 0.2");
 
         Assert.Equal(2, ServerSave().playBox.Single(x => x.sid == 405).cnt);
         Assert.Equal(2, DataHandler.GetBoxCount(405));
