@@ -930,7 +930,8 @@ public partial class BattleMgr : SerializedMonoBehaviour
             {
                 int ilv = Math.Max(tbl.level, 1);
                 bidmg = biatk * (tbl.atkValue + tbl.atkValueInc * (ilv - 1)) / 1000000;
-                skill.SetDebuff(tbl.debuffValue + tbl.debuffValueInc * (ilv - 1), tbl.debuffTime);
+                if (tbl.debuffTime > 0f)
+                    skill.SetDebuff(tbl.debuffValue + tbl.debuffValueInc * (ilv - 1), tbl.debuffTime);
             }
             if (bfriendly)
                 bidmg = bidmg * (BigInteger)BuffMgr.Instance.GetSkillDamage() / 1000000;

@@ -70,7 +70,7 @@ public class IVSkill : MonoBehaviour
 	[SerializeField] protected float								fRate;						//대미지 비율
 	protected float								fPierce;					//관통 거리
 	protected BigInteger						biDebuffValue;				//디버프 혹은 패시브 값
-	protected float								fDebuffTime;				//디버프 적용 시간
+	[SerializeField] protected float								fDebuffTime;				//디버프 적용 시간
 	protected bool								bfront;
 	protected int								iDamCnt;
 	protected float								fDistance;

@@ -17,6 +17,7 @@ public class SkillJobTests : WorldTest
     static readonly Func<string, bool> Execute = typeof(Scene).Assembly.GetType("Program").GetMethod("Execute").CreateDelegate<Func<string, bool>>();
 
     Transform trfBattle;
+    string strEnemy = Spec;
 
     // a save holding the player's skill presets, as SkillMgr would have left it
     void StartPvp(params int[] ipreset)
@@ -26,12 +27,13 @@ public class SkillJobTests : WorldTest
         save.Save();
         Scene.Build(Path.Combine(AppContext.BaseDirectory, "GameScene.txt"));
         Execute("wait 1");
-        Execute("click BattleMgr.PreparePvp " + Spec + " " + Spec);
+        Execute("click BattleMgr.PreparePvp " + Spec + " " + strEnemy);
         Execute("wait 1");
         Execute("click BattleMgr.SStartPvp");
         trfBattle = Scene.Roots.First(r => r.name == "BattleMgr").transform;
     }
 
+    float MyHp => trfBattle.Find("Battle/Pvp/sldMyHp").GetComponent<Slider>().value;
     float EnemyHp => trfBattle.Find("Battle/Pvp/sldEnemyHp").GetComponent<Slider>().value;
     Transform SkillButton(int i) => trfBattle.Find("Battle/RB/skills").GetChild(i);
 
@@ -106,5 +108,21 @@ public class SkillJobTests : WorldTest
         for (int i = 1; i < hps.Count; i++)
             Assert.Equal(1f - i * (1f - hps[1]), hps[i], 3);
         Assert.False(trfsummon.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void LightningStunsForTheSkillObjectsTime()
+    {
+        // the enemy's lightning box (skill 3, a stun of 1 s on its scene object): the player's summon waits it out
+        strEnemy = Spec.Replace("[-1,-1,-1,-1]", "[3,-1,-1,-1]");
+        StartPvp(-1, -1, -1, -1);
+        GameObject gosummon = trfBattle.Find("Skills/s9/summon").gameObject;
+        for (int i = 0; MyHp == 1f && i < 90; i++) Play(1f / 30f);
+        Assert.True(MyHp < 1f);
+        Execute("click Char.AddSkillAvail 9");
+        Play(0.9f);
+        Assert.False(gosummon.activeInHierarchy);
+        Play(0.6f);
+        Assert.True(gosummon.activeInHierarchy);
     }
 }

@@ -142,8 +142,6 @@ namespace TorbeLor
             table[2].coolTime = 5;
             table[2].atkValue = 3000000L;
             table[2].atkValueInc = 30000L;
-            table[2].debuffType = eSkillDebuff.Stun;
-            table[2].debuffTime = 1.0f;
 
             // 번개2
             table[3].coolTime = 8;
