@@ -137,7 +137,6 @@ public partial class BattleMgr : SerializedMonoBehaviour
                 {
                     case BattleType.Stage:
                         bChangeArea = !bRetry && DataHandler.PlayData.curStage % 100 >= DataHandler.Const.stageMax;
-                        DataHandler.ClearStage(!bRetry);
 
                         if (bChangeArea)
                         {
@@ -154,6 +153,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
 
                             ClearReward();
                         }
+                        DataHandler.ClearStage(!bRetry);
 
                         break;
 

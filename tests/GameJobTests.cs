@@ -47,6 +47,15 @@ public class GameJobTests : SceneTest
         Assert.True(DataHandler.GetDailyRecord().monsterKill >= 5);
         Assert.True(Until(() => Text(StrStage) == "1-2", 10));
         Assert.False(Active(StrSuccess));
+
+        // an area's last stage: the window shows the cleared area's gold and exp, what is added, then the next area
+        SavePlay(() => { DataHandler.PlayData.curStage = 110; DataHandler.PlayData.clearStage = 109; });
+        StartGame();
+        Assert.True(Until(() => Active(StrSuccess)));
+        Assert.Equal(201, DataHandler.PlayData.curStage);
+        Assert.Equal(new[] { DataHandler.GetArea(110).gold.ToString(), DataHandler.GetArea(110).exp.ToString() },
+            Obj(StrSuccess).GetComponentsInChildren<GoodsItem>().Take(2).Select(x => x.transform.Find("txtCount").GetComponent<TMPro.TextMeshProUGUI>().text));
+        Assert.True(Until(() => Text(StrStage) == "2-1", 10));
     }
 
     [Fact]
