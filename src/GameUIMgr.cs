@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -102,8 +103,17 @@ public class GameUIMgr : MonoBehaviour
     {
         if (curMgr != null)
         {
-            curMgr.imgPlayerIcon.sprite = AddressableMgr.GetPlayerIcon(iicon);
+            curMgr.StopCoroutine("SetPlayerIcon");
+            curMgr.StartCoroutine("SetPlayerIcon", iicon);
         }
+    }
+
+    // the icon atlas may still be loading: the icon shows once it can be had
+    private IEnumerator SetPlayerIcon(int iicon)
+    {
+        while (AddressableMgr.I_LoadingCnt > 0)
+            yield return null;
+        imgPlayerIcon.sprite = AddressableMgr.GetPlayerIcon(iicon);
     }
 
     public static void SSetPlayerLv()

@@ -23,6 +23,7 @@ public class GameJobTests : SceneTest
 
         Assert.Equal(DataHandler.PlayData.playerName, Text("GameUIMgr/Main/txtPlayerName"));
         Assert.Equal("Lv.1", Text("GameUIMgr/Main/txtPlayerLv"));
+        Assert.Equal("1", Obj("GameUIMgr/Main/imgPlayerIcon").GetComponent<Image>().sprite?.name);
         Assert.Equal("Quest", Text("GameUIMgr/Main/bottom/btnQuest/txt"));
         Assert.Equal("1-1", Text(StrStage));
         Assert.True(Active("GameUIMgr/Popup/popupOffline"));
