@@ -32,6 +32,7 @@ public class DungeonMgr : MonoBehaviour
     private DungeonKind eDungeonKind = DungeonKind.GoldDG;
     private int iDungeonLevel = 1;
     private bool bAutoProgress = false;
+    private int[] iClearLevels = new int[(int)DungeonKind.relicDG + 1];
 
     void Awake()
     {
@@ -212,6 +213,28 @@ public class DungeonMgr : MonoBehaviour
         SoundMgr.PlaySfx(SoundName.BtnPress);
     }
 
+    // a level cleared before: its clear reward without the battle
+    public void OnClickSkip(int ilevel)
+    {
+        if (!IsKindUnlock(eDungeonKind))
+        {
+            GameUIMgr.SOpenToast(FormatString.TextOpenStageClear(DataHandler.GetDungeonTypeInfo(eDungeonKind).openStage));
+            return;
+        }
+        if (BattleMgr.GetBattleType() != BattleMgr.BattleType.Stage)
+        {
+            GameUIMgr.SOpenToast(LocalizationText.GetText("donot_changedg"), 2, 1);
+            return;
+        }
+        if (ilevel < 1 || ilevel > iClearLevels[(int)eDungeonKind])
+        {
+            return;
+        }
+
+        BattleMgr.GetClearDungeonSkipReward(DataHandler.GetDungeonTypeInfo(eDungeonKind).diffs[ilevel - 1].rewards, 1);
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+    }
+
     public static void SPresetSetting(int ilevel)
     {
         if (curMgr != null)
@@ -249,6 +272,7 @@ public class DungeonMgr : MonoBehaviour
             return;
         }
 
+        iClearLevels[(int)eDungeonKind] = Mathf.Max(iClearLevels[(int)eDungeonKind], iDungeonLevel);
         nReward[] rewards = DataHandler.GetDungeonTypeInfo(eDungeonKind).diffs[iDungeonLevel - 1].rewards;
         BattleMgr.SettingDungeonClearReward(rewards);
         BattleMgr.GetClearDungeonReward(rewards);

@@ -68,7 +68,7 @@ public class GameJobTests : SceneTest
         SingleMgr.MoveContent(eEventMoveType.DgGold);
         Assert.Equal("Time 60s / Waves 3 / Levels 3", Text("DungeonMgr/UI/txtInfo"));
         BigInteger igold = DataHandler.Goods.gold;
-        Do("click DungeonMgr.OnClickEnter 1");
+        Do("click DungeonMgr.OnClickSkip 1", "click DungeonMgr.OnClickEnter 1");
 
         Assert.Equal(BattleMgr.BattleType.GoldDungeon, BattleMgr.GetBattleType());
         Assert.True(Until(() => Active("DungeonMgr/btnOut"), 5));
@@ -77,6 +77,11 @@ public class GameJobTests : SceneTest
         Assert.Equal(igold + 2000, DataHandler.Goods.gold);
         Assert.True(Until(() => BattleMgr.GetBattleType() == BattleMgr.BattleType.Stage, 10));
         Assert.True(Until(() => Text(StrStage) == "1-1", 5));
+
+        // the cleared level skipped: its reward by the skip bonus (x2); a level not cleared adds nothing
+        igold = DataHandler.Goods.gold;
+        Do("click DungeonMgr.OnClickSkip 1", "click DungeonMgr.OnClickSkip 2");
+        Assert.Equal(igold + 4000, DataHandler.Goods.gold);
     }
 
     static dPvpSpec Spec(int iatk, int ihp)
