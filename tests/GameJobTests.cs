@@ -49,7 +49,9 @@ public class GameJobTests : SceneTest
         Assert.True(Until(() => Text(StrStage) == "1-2", 10));
         Assert.False(Active(StrSuccess));
 
-        // an area's last stage: the window shows the cleared area's gold and exp, what is added, then the next area
+        // an area's last stage (the game started anew from a save there): the window shows the cleared area's gold and exp,
+        // what is added, then the next area
+        PlayerLoop.Reset();
         SavePlay(() => { DataHandler.PlayData.curStage = 110; DataHandler.PlayData.clearStage = 109; });
         StartGame();
         Assert.True(Until(() => Active(StrSuccess)));
