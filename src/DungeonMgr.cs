@@ -186,16 +186,26 @@ public class DungeonMgr : MonoBehaviour
         SoundMgr.PlaySfx(SoundName.BtnPress);
     }
 
-    public void OnClickEnter(int ilevel)
+    // the open kind is unlocked and the battle is a stage's; else a toast says why
+    private bool IsEnterOK()
     {
         if (!IsKindUnlock(eDungeonKind))
         {
             GameUIMgr.SOpenToast(FormatString.TextOpenStageClear(DataHandler.GetDungeonTypeInfo(eDungeonKind).openStage));
-            return;
+            return false;
         }
         if (BattleMgr.GetBattleType() != BattleMgr.BattleType.Stage)
         {
             GameUIMgr.SOpenToast(LocalizationText.GetText("donot_changedg"), 2, 1);
+            return false;
+        }
+        return true;
+    }
+
+    public void OnClickEnter(int ilevel)
+    {
+        if (!IsEnterOK())
+        {
             return;
         }
         if (BattleMgr.doNotInterupt == true)
@@ -216,17 +226,7 @@ public class DungeonMgr : MonoBehaviour
     // a level cleared before: its clear reward without the battle
     public void OnClickSkip(int ilevel)
     {
-        if (!IsKindUnlock(eDungeonKind))
-        {
-            GameUIMgr.SOpenToast(FormatString.TextOpenStageClear(DataHandler.GetDungeonTypeInfo(eDungeonKind).openStage));
-            return;
-        }
-        if (BattleMgr.GetBattleType() != BattleMgr.BattleType.Stage)
-        {
-            GameUIMgr.SOpenToast(LocalizationText.GetText("donot_changedg"), 2, 1);
-            return;
-        }
-        if (ilevel < 1 || ilevel > iClearLevels[(int)eDungeonKind])
+        if (!IsEnterOK() || ilevel < 1 || ilevel > iClearLevels[(int)eDungeonKind])
         {
             return;
         }
