@@ -141,9 +141,16 @@ public class GameJobTests : SceneTest
         Assert.True(Active("QuestMgr/UI/tabWrapTop/tabs/tabDaily/badge"));
         Assert.False(Obj("QuestMgr/UI/DailyQuest/DailyQuestLast/btnGet").GetComponent<Button>().interactable);
 
-        Do("click QuestMgr.btnClearAll");
+        // one daily from its row (quest 3, the monsters), then the other two at once
+        const string StrRow = "QuestMgr/UI/DailyQuest/list/Container/Cell0001";
+        Assert.Equal("10 / 10", Text(StrRow + "/sldClearRate/txtValue"));
+        Do("click Cell0001.BtnGet");
         Assert.True(Until(() => Active(StrGoods), 1));
-        Assert.Equal("60", Text(StrGoods + "/goods/g/txtCount"));
+        Assert.Equal("20", Text(StrGoods + "/goods/g/txtCount"));
+        Assert.False(Obj(StrRow + "/btnGet").GetComponent<Button>().interactable);
+        Do("click GameUIMgr.OnClickPopupGoodsOk", "click QuestMgr.btnClearAll");
+        Assert.True(Until(() => Active(StrGoods), 1));
+        Assert.Equal("40", Text(StrGoods + "/goods/g/txtCount"));
         Assert.Equal(60, DataHandler.Goods.diaFree);
         Assert.Equal("3/3", Text("QuestMgr/UI/DailyQuest/DailyQuestLast/sldClearRate/txtValue"));
         Do("click GameUIMgr.OnClickPopupGoodsOk", "click QuestMgr.btnDailylast", "wait 0.1");
@@ -151,7 +158,9 @@ public class GameJobTests : SceneTest
         Assert.Equal("Completed", Text("QuestMgr/UI/DailyQuest/DailyQuestLast/btnGet/txt"));
         Assert.False(Active("QuestMgr/UI/tabWrapTop/tabs/tabDaily/badge"));
 
-        Do("click QuestMgr.tabRepeat", "click QuestMgr.btnClearAll", "wait 0.1");
+        Do("click QuestMgr.tabRepeat");
+        Assert.False(Obj("QuestMgr/UI/RepeatQuest/list/Container/Cell0001/btnGet").GetComponent<Button>().interactable);
+        Do("click QuestMgr.btnClearAll", "wait 0.1");
         Assert.Equal(170, DataHandler.Goods.diaFree);
         Assert.False(Obj("GameUIMgr/Main/bottom/btnQuest/badge").gameObject.activeSelf);
         Do("click QuestMgr.CloseQuest");
