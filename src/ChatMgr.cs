@@ -109,6 +109,15 @@ public class ChatMgr : MonoBehaviour
         AddChat(string.Empty, LocalizationText.GetText("chat_system"), LocalizationText.GetText("chat_connect"), 0, -1, 0);
     }
 
+    // a message from another player, as the chat service hands it in
+    public static void SReceiveChat(string struserid, string strname, string strmsg, int iicon, int ititle, int irank)
+    {
+        if (curMgr != null && curMgr.bConnected)
+        {
+            curMgr.AddChat(struserid, strname, strmsg, iicon, ititle, irank);
+        }
+    }
+
     private void AddChat(string struserid, string strname, string strmsg, int iicon, int ititle, int irank)
     {
         for (int i = 0; i < blocks.Count; i++)

@@ -68,6 +68,20 @@ public class UiJobTests : SceneTest
         Assert.True(cells[1].transform.Find("select").gameObject.activeSelf);
         Assert.False(cells[0].transform.Find("select").gameObject.activeSelf);
         Assert.Equal("Use " + FormatString.GetGoodsName(600, 405) + "?", Text("GameUIMgr/Popup/popup2/txtMsg"));
+        Do("click PopupSet.OnClickPopup2No");
+
+        // chat: the system line offers nothing; another player's message offers to block them, which drops their
+        // messages and lists them; unblock takes the row away
+        ChatMgr.SReceiveChat("u-101", "Mira", "hello", 2, 57, 3);
+        Do("wait 0.034", "click ChatMgr/UI/chat/Container/Cell0000.BtnSelf");
+        Assert.False(Active("GameUIMgr/Popup/popup2"));
+        Do("click ChatMgr/UI/chat/Container/Cell0001.BtnSelf");
+        Assert.Equal("Block Mira?", Text("GameUIMgr/Popup/popup2/txtMsg"));
+        Do("click PopupSet.OnClickPopup2Yes", "wait 0.034");
+        Assert.Single(Obj("ChatMgr/UI/chat/Container").GetComponentsInChildren<EScrChat>());
+        Assert.Equal(new[] { "Mira" }, Obj("ChatMgr/UI/block/Container").GetComponentsInChildren<TMPro.TextMeshProUGUI>().Where(x => x.name == "txtName").Select(x => x.text));
+        Do("click ChatMgr/UI/block/Container/Cell0000.BtnSelf", "wait 0.034");
+        Assert.Empty(Obj("ChatMgr/UI/block/Container").GetComponentsInChildren<EScrChatBlock>());
     }
 
     [Fact]
