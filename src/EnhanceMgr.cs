@@ -203,6 +203,13 @@ public class EnhanceMgr : MonoBehaviour
             FormatString.TextEffectTitle(stat.abilityType), FormatString.TextLvPerMax(stat.level, stat.maxLv), FormatString.TextInt(DataHandler.Goods.point));
     }
 
+    public void OnClickPointEnhance()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        if (DataHandler.IsNeedDataSave) SingleMgr.SaveDataPointEnhanceConsume();
+        else APointEnhance();
+    }
+
     public static void SAPointEnhance()
     {
         if (curMgr != null)

@@ -117,6 +117,13 @@ public class EventMgr : MonoBehaviour
     #endregion
 
     #region Trade
+    public void OnClickTrade()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        if (DataHandler.IsNeedDataSave) SingleMgr.SaveDataEventTradeConsume();
+        else SVTradeTry();
+    }
+
     public static void SSVTradeTry()
     {
         if (curMgr != null)
@@ -167,6 +174,13 @@ public class EventMgr : MonoBehaviour
     #endregion
 
     #region GrowMission
+    public void OnClickGrowQuest(int id)
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        if (DataHandler.IsNeedDataSave) SingleMgr.SaveDataGQuest(id);
+        else ClearGrowMissionQuest(id);
+    }
+
     public static void SClearGrowMissionQuest(int id)
     {
         if (curMgr != null)

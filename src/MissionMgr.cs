@@ -74,6 +74,13 @@ public class MissionMgr : MonoBehaviour
         goBadge.SetActive(IsClear());
     }
 
+    public void OnClickMission()
+    {
+        SoundMgr.PlaySfx(SoundName.BtnPress);
+        if (DataHandler.IsNeedDataSave) SingleMgr.SaveDataMission();
+        else ClearMission();
+    }
+
     public static void SClearMission()
     {
         if (curMgr != null)

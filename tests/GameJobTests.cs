@@ -229,6 +229,13 @@ public class GameJobTests : SceneTest
         Assert.Equal(2, DataHandler.GetBoxCount(405));
         Assert.Equal(10, DataHandler.Goods.diaFree);
         Assert.Equal("10", Text(StrGoods + "/goods/g/txtCount"));
+
+        // the mission on the HUD once 1-1 is cleared: the save goes first, so the server sees the clear
+        Do("click GameUIMgr.OnClickPopupGoodsOk");
+        Assert.True(Until(() => Active(StrSuccess)));
+        Do("click MissionMgr.OnClickMission", "wait 0.2");
+        Assert.Equal(101, ServerSave().playUser.clearStage);
+        Assert.Equal("Clear stage 1-2", Text("GameUIMgr/Main/mission/txtCond"));
     }
 
     [Fact]
