@@ -26,6 +26,8 @@ public static class DataHandler
     private const string KeyColor = "PlayColor";
     private const string KeyDgAwaken = "PlayDgAwaken";
     private const string KeyDgGuardian = "PlayDgGuardian";
+    private const string KeyDungeon = "PlayDungeon";
+    private const string KeyCharEnhancePoint = "PlayCharEnhancePoint";
 
     // Master Data
     public static dConst Const { get; private set; }
@@ -55,6 +57,8 @@ public static class DataHandler
     public static cPlayCostume PlayCostume { get; private set; }
     public static cPlayerDungeonInfo PlayDgAwaken { get; private set; }
     public static cPlayerDungeonInfo[] PlayDgGuardian { get; private set; }
+    public static cPlayerDungeonInfo[] PlayDungeons { get; private set; }
+    public static nIdLv[] PlayCharEnhancePoint { get; private set; }
     public static int MailCount { get; private set; }
 
     static cBoxData boxData;
@@ -173,13 +177,9 @@ public static class DataHandler
         }
 
         PlayDgAwaken = LoadPlay(KeyDgAwaken, cPlayerDungeonInfo.LocalData());
-        cPlayerDungeonInfo[] dgguardians = new cPlayerDungeonInfo[dicSysGuardians.Count + 1];
-        for (int i = 0; i < dgguardians.Length; i++)
-        {
-            dgguardians[i] = cPlayerDungeonInfo.LocalData();
-            dgguardians[i].sid = i;
-        }
-        PlayDgGuardian = LoadPlay(KeyDgGuardian, dgguardians);
+        PlayDgGuardian = LoadPlay(KeyDgGuardian, LocalDungeons(dicSysGuardians.Count + 1));
+        PlayDungeons = LoadPlay(KeyDungeon, LocalDungeons((int)DungeonMgr.DungeonKind.relicDG + 1));
+        PlayCharEnhancePoint = LoadPlay(KeyCharEnhancePoint, dCharStat.LocalLvPoints().Select(x => new nIdLv(x.sid)).ToArray());
 
         dicPlayGuardians = new Dictionary<int, cPlayGuardian>();
         newBoxes.Clear();
@@ -217,6 +217,18 @@ public static class DataHandler
         }
         return ES3.Load<T>(key, PlayFile);
     }
+
+    // one dungeon info a sid, from 0
+    static cPlayerDungeonInfo[] LocalDungeons(int icount)
+    {
+        cPlayerDungeonInfo[] dungeons = new cPlayerDungeonInfo[icount];
+        for (int i = 0; i < icount; i++)
+        {
+            dungeons[i] = cPlayerDungeonInfo.LocalData();
+            dungeons[i].sid = i;
+        }
+        return dungeons;
+    }
     #endregion
 
     #region Save
@@ -245,6 +257,8 @@ public static class DataHandler
         }
         ES3.Save<cPlayerDungeonInfo>(KeyDgAwaken, PlayDgAwaken, PlayFile);
         ES3.Save<cPlayerDungeonInfo[]>(KeyDgGuardian, PlayDgGuardian, PlayFile);
+        ES3.Save<cPlayerDungeonInfo[]>(KeyDungeon, PlayDungeons, PlayFile);
+        ES3.Save<nIdLv[]>(KeyCharEnhancePoint, PlayCharEnhancePoint, PlayFile);
     }
 
     // before SingleMgr posts the nSaveData: the server gets every local change

@@ -32,7 +32,6 @@ public class DungeonMgr : MonoBehaviour
     private DungeonKind eDungeonKind = DungeonKind.GoldDG;
     private int iDungeonLevel = 1;
     private bool bAutoProgress = false;
-    private int[] iClearLevels = new int[(int)DungeonKind.relicDG + 1];
 
     void Awake()
     {
@@ -226,7 +225,7 @@ public class DungeonMgr : MonoBehaviour
     // a level cleared before: its clear reward without the battle
     public void OnClickSkip(int ilevel)
     {
-        if (!IsEnterOK() || ilevel < 1 || ilevel > iClearLevels[(int)eDungeonKind])
+        if (!IsEnterOK() || ilevel < 1 || ilevel >= DataHandler.PlayDungeons[(int)eDungeonKind].lv)
         {
             return;
         }
@@ -272,7 +271,8 @@ public class DungeonMgr : MonoBehaviour
             return;
         }
 
-        iClearLevels[(int)eDungeonKind] = Mathf.Max(iClearLevels[(int)eDungeonKind], iDungeonLevel);
+        cPlayerDungeonInfo dungeon = DataHandler.PlayDungeons[(int)eDungeonKind];
+        dungeon.lv = Mathf.Max(dungeon.lv, iDungeonLevel + 1);
         nReward[] rewards = DataHandler.GetDungeonTypeInfo(eDungeonKind).diffs[iDungeonLevel - 1].rewards;
         BattleMgr.SettingDungeonClearReward(rewards);
         BattleMgr.GetClearDungeonReward(rewards);

@@ -77,6 +77,10 @@ public class EnhanceMgr : MonoBehaviour
         }
 
         txtPoint = goPanels[I_TabPoint].transform.Find("txtPoint").GetComponent<TextMeshProUGUI>();
+        for (int i = 0; i < lvPoints.Length; i++)
+        {
+            lvPoints[i].level = DataHandler.PlayCharEnhancePoint[i].lv;
+        }
         SetPointText();
     }
 
@@ -254,6 +258,7 @@ public class EnhanceMgr : MonoBehaviour
             if (lvPoints[i].sid == rtn.playCharEnhancePoint.sid)
             {
                 lvPoints[i].level = rtn.playCharEnhancePoint.lv;
+                DataHandler.PlayCharEnhancePoint[i].lv = rtn.playCharEnhancePoint.lv;
             }
         }
         SetPointText();

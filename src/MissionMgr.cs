@@ -15,7 +15,6 @@ public class MissionMgr : MonoBehaviour
     private TextMeshProUGUI txtCond;
     private GameObject goBadge;
 
-    private int iMissionId = 1;
     private dQuest mission = new dQuest();
 
     nIdLv SVMissionRequest = new nIdLv();
@@ -23,7 +22,6 @@ public class MissionMgr : MonoBehaviour
     void Awake()
     {
         curMgr = this;
-        SetMission(1);
     }
 
     public static void SLocalize()
@@ -40,12 +38,13 @@ public class MissionMgr : MonoBehaviour
         txtCond = txtMainT.transform.parent.Find("txtCond").GetComponent<TextMeshProUGUI>();
         goBadge = txtMainT.transform.parent.Find("badge").gameObject;
 
+        SetMission(DataHandler.GetTotalRecord().missionLv + 1);
         RefreshMission();
     }
 
     private void SetMission(int id)
     {
-        iMissionId = id;
+        DataHandler.GetTotalRecord().missionLv = id - 1;
         mission.id = id;
         mission.condType = eCondition.StageClear;
         mission.condValue = I_StageBase + id;
@@ -97,7 +96,7 @@ public class MissionMgr : MonoBehaviour
         }
 
         CoverCamera.Hold();
-        SVMissionRequest = new nIdLv(iMissionId);
+        SVMissionRequest = new nIdLv(mission.id);
         SvConnectManager.Instance.RequestSvPost(true, 0, UrlApi.GetUrl("mission/clear"), typeof(MissionClearReturn),
                                                     AMissionClearSucc, AMissionClearFail, SVMissionRequest, true, true, -1);
     }

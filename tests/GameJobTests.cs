@@ -13,6 +13,7 @@ public class GameJobTests : SceneTest
     const string StrTime = "BattleMgr/Battle/StageInfo/txtTime";
     const string StrSuccess = "BattleMgr/Windows/stageSuccess";
     const string StrGoods = "GameUIMgr/Popup/popupGoods";
+    const string StrPoint = "EnhanceMgr/UI/panels/point/txtPoint";
 
     [Fact]
     public void Job01GameStartShowsTheHudAndTheOfflineReward()
@@ -83,6 +84,16 @@ public class GameJobTests : SceneTest
         // the cleared level skipped: its reward by the skip bonus (x2); a level not cleared adds nothing
         igold = DataHandler.Goods.gold;
         Do("click DungeonMgr.OnClickSkip 1", "click DungeonMgr.OnClickSkip 2");
+        Assert.Equal(igold + 4000, DataHandler.Goods.gold);
+
+        // after a relaunch on the save, the level cleared before is still skipped
+        Do("click SingleMgr.CheckSaveData true", "wait 0.2");
+        PlayerLoop.Reset();
+        StartGame();
+        Assert.True(Until(() => !BattleMgr.doNotInterupt));
+        SingleMgr.MoveContent(eEventMoveType.DgGold);
+        igold = DataHandler.Goods.gold;
+        Do("click DungeonMgr.OnClickSkip 1");
         Assert.Equal(igold + 4000, DataHandler.Goods.gold);
     }
 
@@ -236,6 +247,16 @@ public class GameJobTests : SceneTest
         Do("click MissionMgr.OnClickMission", "wait 0.2");
         Assert.Equal(101, ServerSave().playUser.clearStage);
         Assert.Equal("Clear stage 1-2", Text("GameUIMgr/Main/mission/txtCond"));
+
+        // a point enhance, then the game started anew on its save: the mission and the point level go on from there
+        Do("click DataHandler.SetGoods {\"point\":3} false", "click SingleMgr.CheckSaveData true", "wait 0.2", "click SingleMgr.MoveContent EnhancePoint", "click EnhanceMgr.OnClickPointEnhance", "wait 0.2");
+        Assert.Equal("ATK Lv.1 / 100 (points 2)", Text(StrPoint));
+        Do("click SingleMgr.CheckSaveData true", "wait 0.2");
+        PlayerLoop.Reset();
+        StartGame(null, SingleMgr.UserID);
+        Assert.Equal("Clear stage 1-2", Text("GameUIMgr/Main/mission/txtCond"));
+        Do("click SingleMgr.MoveContent EnhancePoint", "click EnhanceMgr.OnClickPointEnhance", "wait 0.2");
+        Assert.Equal("ATK Lv.2 / 100 (points 1)", Text(StrPoint));
     }
 
     [Fact]

@@ -54,8 +54,8 @@ public abstract class SceneTest : WorldTest, IDisposable
         return asm.GetType("GameServer");
     }
 
-    // the scene started (one second of play, as example/commands.txt begins), logged in as a new guest
-    protected static void StartGame(Action beforeplay = null)
+    // the scene started (one second of play, as example/commands.txt begins), logged in as a new guest or as struser
+    protected static void StartGame(Action beforeplay = null, string struser = null)
     {
         _ = server.Value;
         PlayerPrefs.SetString("serverurl", "http://localhost:" + iPort + "/");
@@ -64,7 +64,7 @@ public abstract class SceneTest : WorldTest, IDisposable
         Do("wait 0.034");
         beforeplay?.Invoke();
         Do("wait 1");
-        SingleMgr.AuthResult(SingleMgr.eLoginType.AUTH_GUEST, SingleMgr.eLoginType.AUTH_GUEST, "token", "test-" + Guid.NewGuid());
+        SingleMgr.AuthResult(SingleMgr.eLoginType.AUTH_GUEST, SingleMgr.eLoginType.AUTH_GUEST, "token", struser ?? "test-" + Guid.NewGuid());
     }
 
     // play data as a previous session left it
