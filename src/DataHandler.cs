@@ -874,11 +874,6 @@ public static class DataHandler
         return ilv < sysRelicProps[0].lv ? sysRelicProps[0].prop : sysRelicProps[sysRelicProps.Length - 1].prop;
     }
 
-    // the roll of the ancient part's level up; the server raises the level (relic/enhance isUpgrade)
-    public static bool LvUpRelicEnhance(int irelictype)
-    {
-        return Random.Range(0, 1000000) < GetRelicEnhanceProp(GetPlayRelic(irelictype).ancientLv);
-    }
     #endregion
 
     #region Update Notice

@@ -310,18 +310,7 @@ public class MaskMgr : MonoBehaviour
     {
         if (DataHandler.GetPlayRelic(relicTypeTab).nextRelic == 5)
         {
-            if (DataHandler.LvUpRelicEnhance(relicTypeTab))
-            {
-                upgradeSuccess = true;
-                ptcSucc.Play();
-                SoundMgr.PlaySfx(SoundName.ReinforceSuccess);
-            }
-            else
-            {
-                upgradeSuccess = false;
-                ptcFail.Play();
-                SoundMgr.PlaySfx(SoundName.ReinforceFailed);
-            }
+            upgradeSuccess = false;     // the server rolls the ancient part; AMaskEnhancSucc shows its result
         }
         else
         {
@@ -372,6 +361,21 @@ public class MaskMgr : MonoBehaviour
     {
         TorbeLor.nMaskEnhanceReturn rtn = result as TorbeLor.nMaskEnhanceReturn;
         if (rtn == null) { AMaskEnhancFail(new IVServerFormat.SvError(IVServerFormat.eErrorCode.NULL_OR_EMPTY), request); return; }
+        if (DataHandler.GetPlayRelic(relicTypeTab).nextRelic == 5)
+        {
+            if (rtn.playRelic.ancientLv > DataHandler.GetPlayRelic(relicTypeTab).ancientLv)
+            {
+                upgradeSuccess = true;
+                ptcSucc.Play();
+                SoundMgr.PlaySfx(SoundName.ReinforceSuccess);
+            }
+            else
+            {
+                upgradeSuccess = false;
+                ptcFail.Play();
+                SoundMgr.PlaySfx(SoundName.ReinforceFailed);
+            }
+        }
         DataHandler.SetGoods(rtn.playCurrency, true);
         DataHandler.SetPlayRelic(relicTypeTab, rtn.playRelic);
         OpenTabMask(relicTypeTab- 1);

@@ -106,9 +106,5 @@ public class DataRulesTests : WorldTest
         Assert.Equal(900000, DataHandler.GetRelicEnhanceProp(3));
         Assert.Equal(1000000, DataHandler.GetRelicEnhanceProp(0));
         Assert.Equal(550000, DataHandler.GetRelicEnhanceProp(15));
-
-        DataHandler.GetPlayRelic(1).ancientLv = 10;
-        int isucc = Enumerable.Range(0, 4000).Count(x => DataHandler.LvUpRelicEnhance(1));
-        Assert.InRange(isucc, 2000, 2400);
     }
 }

@@ -185,7 +185,7 @@ public class GameJobTests : SceneTest
         StartGame();
         Assert.Equal(1010000, BuffMgr.Instance.GetGoldDropRate());
         BigInteger iatk = BuffMgr.Instance.GetCharAtk();
-        DataHandler.Goods.condMight = 100;
+        DataHandler.Goods.condMight = 200;
         SingleMgr.CheckSaveData(true);
         Do("wait 0.1", "click MaskMgr.MaskWindowOn");
         Assert.True(Shown("MaskMgr/UI"));
@@ -195,8 +195,12 @@ public class GameJobTests : SceneTest
         Do("click MaskMgr.MaskEnhance", "wait 0.1");
         Assert.Equal("Lv. 2", Text("MaskMgr/UI/EffectLv/part/txtPartLv"));
         Assert.Equal("2%", Text("MaskMgr/Left/OwnEffectSet/Content/effect/txtPrev"));
-        Assert.Equal(85, DataHandler.Goods.condMight);
+        Assert.Equal(185, DataHandler.Goods.condMight);
         Assert.True(BuffMgr.Instance.GetCharAtk() > iatk);
+        // the ancient part (100% at level 1): the server rolls it, and its answer shows
+        for (int i = 0; i < 4; i++) Do("click MaskMgr.MaskEnhance", "wait 0.1");
+        Assert.Equal(2, DataHandler.GetPlayRelic(1).ancientLv);
+        Assert.True(Obj("MaskMgr/UI/ptcSucc").GetComponent<ParticleSystem>().isPlaying);
         Do("click MaskMgr.HelpMsg");
         Assert.Equal(LocalizationText.GetText("help_upgrade"), Text("GameUIMgr/Popup/popupHelp/txtMsg"));
         Do("click MaskMgr.MaskWindowOff");

@@ -70,6 +70,7 @@ static class GameServer
     static readonly dQuest[] sysDailys = dQuest.LocalDatasDaily();
     static readonly dQuest[] sysRepeats = dQuest.LocalDatasRepeat();
     static readonly dSysRelic[] sysRelics = dSysRelic.LocalDatas();
+    static readonly dRelicEnhanceProp[] sysRelicProps = dRelicEnhanceProp.LocalDatas();
     static readonly dCharStat[] sysPoints = dCharStat.LocalLvPoints();
     static readonly dSysAttend[] sysAttends = dSysAttend.LocalDatas();
     static readonly dSysEvent sysTrade = dSysEvent.LocalTrade();
@@ -292,8 +293,8 @@ static class GameServer
     }
     #endregion
 
-    // the next part goes up a level for condMight (the ancient part only when the client's roll succeeded;
-    // a failed roll stays at the ancient part for the next try, a success starts over at part 1)
+    // the next part goes up a level for condMight (the ancient part only when the roll at dRelicEnhanceProp's rate for
+    // its level succeeds; a failed roll stays at the ancient part for the next try, a success starts over at part 1)
     public static object RelicEnhance(User user, nMaskEnhancePost request)
     {
         dSysRelic[] parts = sysRelics.Where(x => x.relicType == request.relicType).OrderBy(x => x.part).ToArray();
@@ -320,7 +321,7 @@ static class GameServer
             throw new SvFail(eErrorCode.NOT_ENOUGH_CURRENCY, "condMight " + goods.condMight + " < " + iprice);
         }
         goods.condMight -= iprice;
-        if (ipart < parts.Length - 1 || request.isUpgrade)
+        if (ipart < parts.Length - 1 || Random.Shared.Next(1000000) < Array.Find(sysRelicProps, x => x.lv == relic.ancientLv).prop)
         {
             lvs[ipart] = Math.Min(lvs[ipart] + 1, parts[ipart].maxLv);
             relic.nextRelic = ipart < parts.Length - 1 ? relic.nextRelic + 1 : 1;
