@@ -17,7 +17,7 @@ using Spine.Unity.AttachmentTools;
 public class AddressableMgr
 {
     private static bool bInit = false;
-    public static int I_LoadingCnt { get; private set; } = 19;
+    public static int I_LoadingCnt { get; private set; } = 24;
     public static string AssetUrl { get; private set; }
 
     public static void Init(int iserver) {
@@ -443,7 +443,7 @@ public class AddressableMgr
 
         dicClothSpine.Add(key, new jAddrCnt<Texture2D>());
         clothSpineCompList.Add(new KeyValuePair<int, System.Action<Texture2D>>(key, actioncomp));
-        Addressables.LoadAssetAsync<Texture2D>(PathCosCloth+DataHandler.GetCosClothPath(key)).Completed += ALoadClothComp;
+        Addressables.LoadAssetAsync<Texture2D>(PathCosCloth+DataHandler.GetCosClothPath(key)).Completed += x => ALoadClothComp(key, x);
     }
     public static void LoadClothSpineSoon(int key, Action<Texture2D> actioncomp) {
         if (key < 0)
@@ -460,8 +460,7 @@ public class AddressableMgr
             dicClothSpine[key].loadCnt++;
         }
     }
-    private static void ALoadClothComp(AsyncOperationHandle<Texture2D> obj) {
-        int key = int.Parse(obj.Result.name.Replace("c", ""));
+    private static void ALoadClothComp(int key, AsyncOperationHandle<Texture2D> obj) {
         if (dicClothSpine.ContainsKey(key)) {
             dicClothSpine[key].handle = obj;
             dicClothSpine[key].isLoading = false;
@@ -473,6 +472,10 @@ public class AddressableMgr
                     clothSpineCompList[i].Value.Invoke(obj.Result);
                     clothSpineCompList.RemoveAt(i);
                 }
+            }
+            if (obj.Result == null || dicClothSpine[key].loadCnt <= 0) {
+                Addressables.Release(obj);
+                dicClothSpine.Remove(key);
             }
         }
     }
@@ -518,17 +521,16 @@ public class AddressableMgr
         dicWeaponSpine.Add(key, new jAddrCnt<Sprite>());
         dicWeaponSkin.Add(key, null);
         weaponSpineCompList.Add(new KeyValuePair<int, System.Action<Skin>>(key, actioncomp));
-        Addressables.LoadAssetAsync<Sprite>(PathCosWeapon + DataHandler.GetCosWeaponPath(key)).Completed += ALoadWeaponComp;
+        Addressables.LoadAssetAsync<Sprite>(PathCosWeapon + DataHandler.GetCosWeaponPath(key)).Completed += x => ALoadWeaponComp(key, x);
     }
     public static void LoadWeaponAdd(int key) {
         if (dicWeaponSpine.ContainsKey(key)) {
             dicWeaponSpine[key].loadCnt++;
         }
     }
-    private static void ALoadWeaponComp(AsyncOperationHandle<Sprite> obj) {
-        int key = int.Parse(obj.Result.name.Replace("w", ""));
+    private static void ALoadWeaponComp(int key, AsyncOperationHandle<Sprite> obj) {
         if (dicWeaponSpine.ContainsKey(key)) {
-            dicWeaponSkin[key] = CreateWeaponSkin(obj.Result);
+            dicWeaponSkin[key] = obj.Result == null ? null : CreateWeaponSkin(obj.Result);
             dicWeaponSpine[key].handle = obj;
             dicWeaponSpine[key].isLoading = false;
 
@@ -539,6 +541,11 @@ public class AddressableMgr
                     weaponSpineCompList[i].Value.Invoke(dicWeaponSkin[key]);
                     weaponSpineCompList.RemoveAt(i);
                 }
+            }
+            if (obj.Result == null || dicWeaponSpine[key].loadCnt <= 0) {
+                Addressables.Release(obj);
+                dicWeaponSkin.Remove(key);
+                dicWeaponSpine.Remove(key);
             }
         }
     }

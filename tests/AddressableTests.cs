@@ -39,6 +39,7 @@ public class AddressableTests : WorldTest
         DataHandler.InitLocalData();
         AddressableMgr.Init(SingleMgr.I_Server);
         FramesUntil(() => AddressableMgr.I_LoadingCnt <= 0);
+        Assert.Equal(0, AddressableMgr.I_LoadingCnt);
         foreach (int key in new[] { 11, 1000242, 1000600, 1000700 })
         {
             Sprite spr = Sprite.Create(null, new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
