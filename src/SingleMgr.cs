@@ -247,6 +247,7 @@ public class SingleMgr : MonoBehaviour
             SoundMgr.SResumeBgm();
             if(!B_PLAY)
             {
+                bPause = false;
                 return;
             }
             GameUIMgr.SPrintTestLog("REPLAY");

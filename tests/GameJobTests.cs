@@ -211,7 +211,8 @@ public class GameJobTests : SceneTest
     [Fact]
     public void Job10AppLoopRecordsAutosavesSleepsAndPauses()
     {
-        StartGame();
+        // paused and resumed before the game plays, the clock still runs once it does
+        StartGame(() => { PlayerLoop.Pause(true); PlayerLoop.Pause(false); });
         for (int i = 0; i < 305; i++) PlayerLoop.Frame(1f);
         Do("wait 0.1");
         Assert.Equal(5, DataHandler.GetDailyRecord().playTime);
