@@ -98,7 +98,7 @@ public class IVSummon : MonoBehaviour
         isSummon = true;
         skAnim.enabled = true;
         biAtk = biatk;
-        fCrtDam = fcrtdam;
+        fCrtDamCalc = fcrtdam;
         iCrtRateCalc = crtrate;
         summonTime = smtime;
         trfSelf.gameObject.SetActive(true);
@@ -117,6 +117,7 @@ public class IVSummon : MonoBehaviour
         iTargetIndex = battleMgr.GetTargetIndex(bFriendly, this.transform);
         if (iTargetIndex < 0)
         {
+            fTargetDistance = 9999f;
             ChangeState(CreatureBase.eState.idle);
             return;
         }

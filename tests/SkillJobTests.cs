@@ -17,7 +17,7 @@ public class SkillJobTests : WorldTest
     static readonly Func<string, bool> Execute = typeof(Scene).Assembly.GetType("Program").GetMethod("Execute").CreateDelegate<Func<string, bool>>();
 
     Transform trfBattle;
-    string strEnemy = Spec;
+    string strMy = Spec, strEnemy = Spec;
 
     // a save holding the player's skill presets, as SkillMgr would have left it
     void StartPvp(params int[] ipreset)
@@ -27,7 +27,7 @@ public class SkillJobTests : WorldTest
         save.Save();
         Scene.Build(Path.Combine(AppContext.BaseDirectory, "GameScene.txt"));
         Execute("wait 1");
-        Execute("click BattleMgr.PreparePvp " + Spec + " " + strEnemy);
+        Execute("click BattleMgr.PreparePvp " + strMy + " " + strEnemy);
         Execute("wait 1");
         Execute("click BattleMgr.SStartPvp");
         trfBattle = Scene.Roots.First(r => r.name == "BattleMgr").transform;
@@ -85,6 +85,7 @@ public class SkillJobTests : WorldTest
     [Fact]
     public void SummonSearchesMovesAttacksAndUnsummons()
     {
+        strMy = Spec.Replace("\"criticalRate\":0", "\"criticalRate\":1000000");
         StartPvp(9, -1, -1, -1);
         Transform trfsummon = trfBattle.Find("Skills/s9/summon");
         List<string> names = new List<string>();
@@ -100,11 +101,13 @@ public class SkillJobTests : WorldTest
             fmaxx = Math.Max(fmaxx, trfsummon.position.x);
         });
 
-        // from beside the player (x -10) to the enemy (x 10); its hits (5x atk, the only damage here) alike; then gone
+        // from beside the player (x -10) to the enemy (x 10); its hits (5x atk, 5% skill damage from the ancient relic,
+        // critical at 150%, the only damage here) alike; then gone
         Assert.Equal(new[] { "warp_in", "move", "attack" }, names.Take(3));
         Assert.Equal("warp_out", names.Last());
         Assert.True(fmaxx - fstartx > 8f);
         Assert.True(hps.Count > 2);
+        Assert.Equal(0.262f, 1f - hps[1], 3);
         for (int i = 1; i < hps.Count; i++)
             Assert.Equal(1f - i * (1f - hps[1]), hps[i], 3);
         Assert.False(trfsummon.gameObject.activeSelf);
