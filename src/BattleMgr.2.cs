@@ -633,7 +633,7 @@ public partial class BattleMgr : SerializedMonoBehaviour
             if (SCalcDistance(bounds.center, ivMonsters[i].GetPos()) < fdistance)
                 continue;
 
-            ivMonsters[i].GetDamage(biatk, fcrtdam, icrtrate, -1);
+            ivMonsters[i].GetDamage(biatk, fcrtdam, icrtrate, idnum);
 
             if (hitEffect != null)
                 hitEffect();

@@ -289,7 +289,7 @@ public class IVSkill : MonoBehaviour
 			if( twcShots[i] != null )
 			{
 				if( twcShots[i].IsPlaying() )
-					twcShots[i].Pause();
+					twcShots[i].Kill();
 			}
 			trfShots[i].gameObject.SetActive( false );
 		}
@@ -877,11 +877,11 @@ public class IVSkill : MonoBehaviour
 		if ( boundindex >= colliders.Length )
 			return;
 
-		DebuffBounds( debuff, 0 );
+		DebuffBounds( debuff, boundindex );
 		
 		if( bFriendlySkill )
 		{
-			battleMgr.DamageToEnemy( colliders[boundindex].bounds, biDmg, fCrtDam, iCrtRate, iDamCnt, idNumber, ShakeStrength, iVibrato );
+			battleMgr.DamageToEnemy( colliders[boundindex].bounds, biDmg, fCrtDam, iCrtRate, idNumber, iDamCnt, ShakeStrength, iVibrato );
 		}
 		else
 		{
@@ -977,7 +977,7 @@ public class IVSkill : MonoBehaviour
 	//이속 감소 적용(전체)
 	public void DebuffDecMovAll()
 	{
-		float	frate = (float)BigInteger.Divide( biDebuffValue, TorbeLor.dConst.RateMaxBi );
+		float	frate = (float)biDebuffValue / (float)TorbeLor.dConst.RateMaxBi;
 		if( bFriendlySkill )
 		{
 			battleMgr.DecMovToEnemyAll( fDebuffTime, frate );
@@ -991,7 +991,7 @@ public class IVSkill : MonoBehaviour
 	//이속 감소 적용(단일 대상)
 	public void DebuffDecMovSingle()
 	{
-		float	frate = (float)BigInteger.Divide( biDebuffValue, TorbeLor.dConst.RateMaxBi );
+		float	frate = (float)biDebuffValue / (float)TorbeLor.dConst.RateMaxBi;
 		if( bFriendlySkill )
 		{
 			battleMgr.DecMovToEnemy( iTarget, fDebuffTime, frate );
@@ -1008,7 +1008,7 @@ public class IVSkill : MonoBehaviour
 		if ( boundindex >= colliders.Length )
 			return;
 	
-		float	frate = (float)BigInteger.Divide( biDebuffValue, TorbeLor.dConst.RateMaxBi );
+		float	frate = (float)biDebuffValue / (float)TorbeLor.dConst.RateMaxBi;
 		if( bFriendlySkill )
 		{
 			battleMgr.DecMovToEnemy( colliders[boundindex].bounds, fDebuffTime, frate );
@@ -1106,7 +1106,7 @@ public class IVSkill : MonoBehaviour
 	//몬스터 밀기 디버프(전체)
 	public void DebuffPushAll()
 	{
-		float	frate = (float)BigInteger.Divide( biDebuffValue, TorbeLor.dConst.RateMaxBi );
+		float	frate = (float)biDebuffValue / (float)TorbeLor.dConst.RateMaxBi;
 		if( bFriendlySkill )
 		{
 			battleMgr.PushToEnemyAll( frate );
@@ -1120,7 +1120,7 @@ public class IVSkill : MonoBehaviour
 	//몬스터 밀기 디버프(단일 대상)
 	public void DebuffPushSingle()
 	{
-		float	frate = (float)BigInteger.Divide( biDebuffValue, TorbeLor.dConst.RateMaxBi );
+		float	frate = (float)biDebuffValue / (float)TorbeLor.dConst.RateMaxBi;
 		if( bFriendlySkill )
 		{
 			//폭파 추가로 인한 카운트 추가 , 폭파 횟수가 총 대미지에 적용되는 함수 160224
@@ -1139,7 +1139,7 @@ public class IVSkill : MonoBehaviour
 		if( boundindex >= colliders.Length )
 			return;
 		
-		float	frate = (float)BigInteger.Divide( biDebuffValue, TorbeLor.dConst.RateMaxBi );
+		float	frate = (float)biDebuffValue / (float)TorbeLor.dConst.RateMaxBi;
 		if( bFriendlySkill )
 		{
 			battleMgr.PushToEnemy( colliders[boundindex].bounds, frate, iDamCnt );
