@@ -19,6 +19,7 @@ public class DropItemObject : MonoBehaviour
         item.sprite = itemSprite[num];
 
 
+        dropItem?.Kill();
         dropItem = DOTween.Sequence().SetAutoKill(false)
             .Append(transform.DOMoveX(enemyTrf.x + RandomX, 0.5f))
             .SetEase(Ease.Linear)
@@ -35,6 +36,7 @@ public class DropItemObject : MonoBehaviour
     {
         float xDis = Mathf.Abs(transform.position.x - playerTrf.x);
 
+        getItem?.Kill();
         getItem = DOTween.Sequence().SetAutoKill(false)
             .Append(transform.DOMove(new Vector3(playerTrf.x, playerTrf.y, 0), xDis / 30))
             .SetEase(Ease.Linear);

@@ -61,14 +61,19 @@ public class SoundMgr : MonoBehaviour
             if (bgms[i].id == id)
             {
                 iBgmId = id;
-                Addressables.LoadAssetAsync<AudioClip>(FormatString.StringFormat(AddressableMgr.PathBgm, bgms[i].path)).Completed += ALoadBgmComp;
+                Addressables.LoadAssetAsync<AudioClip>(FormatString.StringFormat(AddressableMgr.PathBgm, bgms[i].path)).Completed += x => ALoadBgmComp(id, x);
                 return;
             }
         }
     }
 
-    private void ALoadBgmComp(AsyncOperationHandle<AudioClip> obj)
+    private void ALoadBgmComp(int id, AsyncOperationHandle<AudioClip> obj)
     {
+        if (id != iBgmId)
+        {
+            Addressables.Release(obj);
+            return;
+        }
         asBgm.Stop();
         if (handleBgm.IsValid())
         {
