@@ -270,7 +270,8 @@ public static class FormatString
 
         for (int i = 0; i < isize; i++)
         {
-            char ch = strname[i];
+            int ch = strname[i];
+            if (char.IsSurrogatePair(strname, i)) ch = char.ConvertToUtf32(strname[i], strname[++i]);
 
             // ENG
             if (ch >= 'A' && ch <= 'Z')
@@ -936,7 +937,7 @@ public static class FormatString
             return FormatString.S_Hypen;
         }
 
-        var span = (utctime - DateTime.Now);
+        var span = (utctime - TimeUtils.Now());
         if (span.TotalMinutes <= 1.0)
         {
             return StringFormat(LocalizationText.GetText(DtLeftMNoLeft), "1");

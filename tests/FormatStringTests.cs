@@ -74,6 +74,13 @@ public class FormatStringTests : WorldTest
     }
 
     [Fact]
+    public void TimeLeftIsCountedOnTheGameClock()
+    {
+        TimeUtils.AddNowSec((int)(DateTime.Now - TimeUtils.Now()).TotalSeconds - 600);
+        Assert.Equal("3h 4m", FormatString.TextLeftTimeDH_NoLeft(TimeUtils.Now().AddSeconds(11070)));
+    }
+
+    [Fact]
     public void Conditions()
     {
         Assert.Equal("", FormatString.TextCondition(eCondition.None, 5));
