@@ -87,6 +87,7 @@ public class GoodsAttendItem : GoodsItem
                 this.txtRarity.enabled = true;
                 break;
             case (int)eGoodsType.g041SpiritGear:
+                this.imgIcon.enabled = true;
                 int r = DataHandler.GetPetRarity(icode);
                 this.imgRarity.color = Global.CLR_RarityFront[r];
                 this.imgRarity.enabled = true;
@@ -196,29 +197,30 @@ public class GoodsAttendItem : GoodsItem
                 this.imgIcon_2.enabled = true;
                 break;
             case (int)eGoodsType.g041SpiritGear:
+                this.imgIcon_2.enabled = true;
                 break;
             case (int)eGoodsType.g042Pet:
-                this.imgIcon.enabled = true;
+                this.imgIcon_2.enabled = true;
                 break;
             case (int)eGoodsType.g051SpiritSkill:
             case (int)eGoodsType.g052SkillPassive:
-                this.imgIcon.enabled = true;
+                this.imgIcon_2.enabled = true;
                 break;
             case (int)eGoodsType.g071Tresure:
             case (int)eGoodsType.g072Emblem:
             case (int)eGoodsType.g074Flag:
-                this.imgIcon.enabled = false;
+                this.imgIcon_2.enabled = false;
                 break;
             case (int)eGoodsType.g421EnforcePotion:
             case (int)eGoodsType.g422EnforceTarget:
-                this.imgIcon.enabled = true;
+                this.imgIcon_2.enabled = true;
                 break;
             case (int)eGoodsType.g210Box:
                 dBox Tbl_Box = DataHandler.GetBox(icode);
-                this.imgIcon.enabled = true;
+                this.imgIcon_2.enabled = true;
                 break;
             default:
-                this.imgIcon.enabled = true;
+                this.imgIcon_2.enabled = true;
                 break;
         }
     }

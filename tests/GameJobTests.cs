@@ -392,6 +392,11 @@ public class GameJobTests : SceneTest
         Assert.False(day1.GetBadge());
         Assert.True(day1.transform.Find("lock").gameObject.activeSelf);
         Assert.Equal(1, DataHandler.GetDailyRecord().attendCnt);
+
+        // a second reward that hides its icon hides the second icon, not the first
+        day1.SetSecendGoods((int)eGoodsType.g071Tresure, 1, 1);
+        Assert.True(day1.transform.Find("icon").GetComponent<Image>().enabled);
+        Assert.False(day1.transform.Find("icon (1)").GetComponent<Image>().enabled);
     }
 
     [Fact]
