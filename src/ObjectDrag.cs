@@ -39,6 +39,7 @@ public class ObjectDrag : MonoBehaviour
         if (!bTouch) return;
         trfDragWrapper.position = v3Init;
         v3Offset = Vector3.zero;
+        bTouch = false;
         bDrag = false;
         fTotalTime = 0f;
     }

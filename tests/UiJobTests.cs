@@ -128,6 +128,12 @@ public class UiJobTests : SceneTest
         Assert.Equal(new Vector3(2.1f, 14.2f, -0.023f).ToString(), trfwrapper.position.ToString());
         Do("mouse down 10 10", "mouse up 10 10");
         Assert.Equal(new Vector3(2.1f, 14.2f, -0.023f).ToString(), trfwrapper.position.ToString());
+
+        // a touch cancelled while the button is still down puts the wrapper back and drags no more
+        Do("mouse down 1060 576", "mouse move 900 700");
+        Obj("ObjectDrag").GetComponent<ObjectDrag>().TouchCancel();
+        Do("mouse move 800 800", "mouse up 800 800");
+        Assert.Equal(new Vector3(2.1f, 14.2f, -0.023f).ToString(), trfwrapper.position.ToString());
     }
 
     [Fact]
