@@ -77,6 +77,7 @@ public class GoodsEfcItem : GoodsItem
             this.imgRarity.sprite = AddressableMgr.GetGradeLatterIcon(Tbl_Gear.rarity);
                 break;
             case (int)eGoodsType.g041SpiritGear:
+                this.imgIcon.enabled = true;
                 int pr = DataHandler.GetPetRarity(icode);
                 this.imgBg.color = Global.CLR_RarityBack[pr];
                 this.imgRarity.color = Global.CLR_RarityFront[pr];

@@ -67,6 +67,7 @@ public class GoodsItem : MonoBehaviour
         imgIcon.sprite = AddressableMgr.GetIcon(itype, icode);
         imgIcon.transform.localScale = new Vector2(1.0f, 1.0f);
         txtCount.gameObject.SetActive(true);
+        imgBg.enabled = true;
         switch (itype)
         {
             case 3:
@@ -186,7 +187,10 @@ public class GoodsItem : MonoBehaviour
                         imgStars[i].enabled = false;
                     }
                     txtRarity.enabled = false;
-                    imgRarityLatter.enabled = false;
+                    if (imgRarityLatter != null)
+                    {
+                        imgRarityLatter.enabled = false;
+                    }
                     imgBg.enabled = false;
                 }
                 else
@@ -219,7 +223,10 @@ public class GoodsItem : MonoBehaviour
                 int rarity = DataHandler.GetSkillRarity(itype, icode);
 
                 //스킬은 조금 다른 형태를 보여준다.
-                imgRarityLatter.sprite = AddressableMgr.GetGradeLatterIcon(rarity);
+                if (imgRarityLatter != null)
+                {
+                    imgRarityLatter.sprite = AddressableMgr.GetGradeLatterIcon(rarity);
+                }
                 imgBg.sprite = AddressableMgr.GetGradeIcon(rarity + 100);
                 imgSpirit.enabled = false;
                 imgRarity.enabled = true;
@@ -287,6 +294,7 @@ public class GoodsItem : MonoBehaviour
                     }
                     imgBg.sprite = AddressableMgr.GetGradeIcon(9);
                     imgBg.color = Global.CLR_RarityBack[0];
+                    txtRarity.enabled = false;
 
                 }
                 else
@@ -304,6 +312,8 @@ public class GoodsItem : MonoBehaviour
                     {
                         imgStars[i].enabled = (i < box.grade);
                     }
+                    txtRarity.text = Global.STR_Rarity[box.rarity];
+                    txtRarity.enabled = true;
               
                 }
                 break;
@@ -361,7 +371,10 @@ public class GoodsItem : MonoBehaviour
         {
             imgStars[i].enabled = star;
         }
-        imgRarityLatter.enabled = rarity;
+        if (imgRarityLatter != null)
+        {
+            imgRarityLatter.enabled = rarity;
+        }
         txtCount.enabled = count;
     }
 

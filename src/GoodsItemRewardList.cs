@@ -96,6 +96,7 @@ public class GoodsItemRewardList : GoodsItem
 
 
             case 241:
+                imgIcon.enabled = true;
                 int rarityP = DataHandler.GetPetRarity(icode);
                 imgBg.color = Global.CLR_RarityBack[rarityP];
                 imgRarity.color = Global.CLR_RarityFront[rarityP];
@@ -209,6 +210,7 @@ public class GoodsItemRewardList : GoodsItem
                         imgStars[i].enabled = (i < box.grade);
                     }
                     txtRarity.text = Global.STR_Rarity[box.rarity];
+                    txtRarity.enabled = true;
                 }
                 break;
 

@@ -45,6 +45,21 @@ public class UiJobTests : SceneTest
         TextMeshProUGUI txtrarity = items[1].transform.Find("txtRarity").GetComponent<TextMeshProUGUI>();
         Assert.True(txtrarity.enabled);
         Assert.Equal("B", txtrarity.text);
+
+        // a reward item shown for a color (no icon), then for a pet, shows the pet's icon
+        GoodsItemRewardList reward = Object.Instantiate(items[0]).gameObject.AddComponent<GoodsItemRewardList>();
+        reward.SetGoods(411, 1, 1);
+        reward.SetGoods(241, 1, 1);
+        Assert.True(reward.transform.Find("icon").GetComponent<Image>().enabled);
+
+        // an item whose prefab has no rarity-letter image shows an empty pet slot and a skill, and toggles its content
+        GoodsItem bare = Object.Instantiate(items[0]);
+        Object.Destroy(bare.transform.Find("imgRarity").gameObject);
+        Do("wait 0.034");
+        bare.SetGoods(242, -1, 1);
+        bare.SetGoods(251, 1, 1);
+        bare.SetActiveContent(icon: false);
+        Assert.False(bare.transform.Find("icon").GetComponent<Image>().enabled);
     }
 
     [Fact]
