@@ -160,7 +160,7 @@ public class QuestMgr : MonoBehaviour
             Localize(false);
         }
 
-        if (iSelectedTab < 0)
+        if (iSelectedTab <= 0)
         {
             tabDaily();
         }
@@ -367,7 +367,7 @@ public class QuestMgr : MonoBehaviour
         imgCover.gameObject.SetActive(DataHandler.isClearAchievements(currAchv, 0) > 0 ? false : true);
         txtBtnGet.color = imgCover.gameObject.activeSelf ? new Color(0.5882353f, 0.5882353f, 0.5882353f) : Global.CLR_White;
 
-        bReLocalize = false;
+        bReLocalizeDaily = false;
 
         Dictionary<int, dQuest> repeatQuest = DataHandler.GetDailyQuests();
         for (int i = 0; i < repeatQuest.Count; i++)
@@ -505,6 +505,10 @@ public class QuestMgr : MonoBehaviour
         {
             SvConnectManager.Instance.RequestSvPost(true, 0, UrlApi.GetUrl("quest/dailyall"), typeof(QuestDailyAllReturn),
                                                         AQuestDailyClearAllSucc, AQuestDailyClearAllFail, SVQuestRequests, true, true, -1);
+        }
+        else
+        {
+            CoverCamera.Release();
         }
     }
 
