@@ -53,7 +53,7 @@ public class ButtonIV : Button
                     break;
                 case Selectable.Transition.SpriteSwap:
                     {
-                        Image image = (Image)targetGraphic2;
+                        Image image = targetGraphic2 as Image;
                         if (image != null )
                         {
                             switch (state)

@@ -24,6 +24,7 @@ public class GameUIMgr : MonoBehaviour
     [SerializeField] private Canvas canvasRight;
     [SerializeField] private Image imgFullBack;
     [SerializeField] private TextMeshProUGUI txtTestLog;
+    private Tween twFullBack;
 
     [Header("Popup")]
     [SerializeField] private Canvas canvasPopup;
@@ -192,7 +193,8 @@ public class GameUIMgr : MonoBehaviour
             curMgr.CancelInvoke("HideFullBack");
             curMgr.imgFullBack.color = Color.black;
             curMgr.imgFullBack.gameObject.SetActive(true);
-            curMgr.imgFullBack.DOFade(0f, ftime);
+            if (curMgr.twFullBack != null) curMgr.twFullBack.Kill();
+            curMgr.twFullBack = curMgr.imgFullBack.DOFade(0f, ftime);
             curMgr.Invoke("HideFullBack", ftime);
         }
     }
