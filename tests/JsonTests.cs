@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Numerics;
 using System.Text;
 using TorbeLor;
@@ -41,5 +42,19 @@ public class JsonTests : WorldTest
         Assert.Equal(area.atk, load.atk);
         Assert.Equal(area.gold, load.gold);
         Assert.Equal(area.exp, load.exp);
+    }
+
+    [Fact]
+    public void DateMirrorsReadBackUnderAnotherCalendar()
+    {
+        DateTime dttime = new DateTime(2024, 5, 6, 7, 8, 9);
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        nSaveData save = new nSaveData() { playUser = new cPlayData() { lastTime = dttime }, playCurrency = new cGoodsData() { lastTime = dttime } };
+        nSaveData load = AsteriskCode.DecodeJson<nSaveData>(Encoding.UTF8.GetString(AsteriskCode.EncodeJson(save)));
+        dGame game = AsteriskCode.DecodeJson<dGame>(Encoding.UTF8.GetString(AsteriskCode.EncodeJson(new dGame() { updateStartAt = dttime })));
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Assert.Equal(dttime, load.playUser.lastTime);
+        Assert.Equal(dttime, load.playCurrency.lastTime);
+        Assert.Equal(dttime, game.updateStartAt);
     }
 }

@@ -76,7 +76,7 @@ namespace TorbeLor
             var serializedKeyUsed = this.goldUsed;
 #pragma warning restore 0219
             this._goldUsed = this.goldUsed.ToString();
-            this._lastTime = lastTime.ToString("yyyy-MM-dd HH:mm:ss");
+            this._lastTime = lastTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
         
         public void OnAfterDeserialize()

@@ -161,7 +161,7 @@ namespace TorbeLor
                 this.petPreset5 = this.petPresets[4];
                 this.petPreset6 = this.petPresets[5];
             }
-            this._lastTime = lastTime.ToString("yyyy-MM-dd HH:mm:ss");
+            this._lastTime = lastTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
         
         public void OnAfterDeserialize()

@@ -15,7 +15,7 @@ namespace TorbeLor
 
         public void OnBeforeSerialize()
         {
-            this._updateStartAt = updateStartAt.ToString("yyyy-MM-dd HH:mm:ss");
+            this._updateStartAt = updateStartAt.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
         public void OnAfterDeserialize()
