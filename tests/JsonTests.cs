@@ -57,4 +57,11 @@ public class JsonTests : WorldTest
         Assert.Equal(dttime, load.playCurrency.lastTime);
         Assert.Equal(dttime, game.updateStartAt);
     }
+
+    [Fact]
+    public void TableCountsCarryBigIntegerMirrors()
+    {
+        Assert.Equal(300, AsteriskCode.DecodeJson<dAwakenReward>(Encoding.UTF8.GetString(AsteriskCode.EncodeJson(dAwakenReward.LocalDatas()[3]))).rewardCount);
+        Assert.Equal(100000, AsteriskCode.DecodeJson<dCharStat>(Encoding.UTF8.GetString(AsteriskCode.EncodeJson(dCharStat.LocalStats()[4]))).buyingCount);
+    }
 }

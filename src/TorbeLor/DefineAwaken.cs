@@ -38,7 +38,7 @@ namespace TorbeLor
         }
 
         #region ISerializationCallbackReceiver implementation
-        public void OnAfterDeserialize()
+        public void OnBeforeSerialize()
         {
             if (this.rewardCount != 0)
             {
@@ -46,7 +46,7 @@ namespace TorbeLor
             }
         }
 
-        public void OnBeforeSerialize()
+        public void OnAfterDeserialize()
         {
             if ( string.IsNullOrEmpty(this.rewardCnt) == false)
             {

@@ -175,7 +175,7 @@ namespace TorbeLor
         #region ISerializationCallbackReceiver implementation
         public void OnBeforeSerialize()
         {
-            if (this.buyingCnt != null)
+            if (this.buyingCnt == null)
             {
                 this.buyingCnt = this.buyingCount.ToString();
             }
