@@ -64,4 +64,14 @@ public class JsonTests : WorldTest
         Assert.Equal(300, AsteriskCode.DecodeJson<dAwakenReward>(Encoding.UTF8.GetString(AsteriskCode.EncodeJson(dAwakenReward.LocalDatas()[3]))).rewardCount);
         Assert.Equal(100000, AsteriskCode.DecodeJson<dCharStat>(Encoding.UTF8.GetString(AsteriskCode.EncodeJson(dCharStat.LocalStats()[4]))).buyingCount);
     }
+
+    [Fact]
+    public void RecordRequestAndReplyCarryTheirFields()
+    {
+        Assert.Equal("{\"monsterKill\":12,\"playTime\":34}", Encoding.UTF8.GetString(AsteriskCode.EncodeJson(new RequestRecrod(12, 34))));
+        RecordReturn record = AsteriskCode.DecodeJson<RecordReturn>("{\"playRecordDaily\":{\"monsterKill\":5},\"playRecordTotal\":{\"playTime\":7}}");
+        string strjson = Encoding.UTF8.GetString(AsteriskCode.EncodeJson(record));
+        Assert.Contains("\"monsterKill\":5,", strjson);
+        Assert.Contains("\"playTime\":7,", strjson);
+    }
 }

@@ -25,10 +25,11 @@ namespace TorbeLor
         public int mailCount;
     }
 
+    [System.Serializable]
     public class RequestRecrod
     {
-        private int monsterKill;
-        private int playTime;
+        public int monsterKill;
+        public int playTime;
 
         public RequestRecrod(int imonkill, int itime)
         {
@@ -40,8 +41,8 @@ namespace TorbeLor
     [System.Serializable]
     public class RecordReturn
     {
-        private cDailyRecord playRecordDaily;
-        private cTotalRecord playRecordTotal;
+        public cDailyRecord playRecordDaily;
+        public cTotalRecord playRecordTotal;
     }
     
 }
