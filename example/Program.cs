@@ -115,14 +115,14 @@ public static class Program
         else if (type == null)
         {
             GameObject go = strobj.Contains('/') ? GameObject.Find(strobj) : All().FirstOrDefault(t => t.name == strobj)?.gameObject;
-            obj = go?.GetComponents<Component>().FirstOrDefault(c => c.GetType().GetMethod(strmethod) != null);
+            obj = go?.GetComponents<Component>().FirstOrDefault(c => c.GetType().GetMethods().Any(m => m.Name == strmethod));
             if (obj == null) { Console.Out.WriteLine("click: no " + target); return; }
         }
         Type t = obj?.GetType() ?? type;
         foreach (MethodInfo m in t.GetMethods().Where(m => m.Name == strmethod).OrderBy(m => m.GetParameters().Length))
         {
             ParameterInfo[] ps = m.GetParameters();
-            string[] args = ps.Length == 0 || rest.Length == 0 ? new string[0] : rest.Split(' ', ps.Length, StringSplitOptions.RemoveEmptyEntries);
+            string[] args = rest.Length == 0 ? new string[0] : rest.Split(' ', Math.Max(ps.Length, 1), StringSplitOptions.RemoveEmptyEntries);
             if (args.Length > ps.Length || ps.Skip(args.Length).Any(p => !p.HasDefaultValue)) continue;
             if (!m.IsStatic && obj == null) continue;
             object[] values = ps.Select((p, i) => i >= args.Length ? p.DefaultValue

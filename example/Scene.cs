@@ -119,7 +119,7 @@ public static class Scene
         int count = 1;
         string cnt = tokens.FirstOrDefault(t => t.StartsWith("*"));
         if (cnt != null) count = int.Parse(cnt.Substring(1));
-        List<Type> types = tokens.Where(t => char.IsUpper(t[0]) && !t.Contains('=')).Select(t => FindType(t) ?? throw new Exception("scene: no type " + t)).ToList();
+        List<Type> types = tokens.Where((t, i) => char.IsUpper(t[0]) && !t.Contains('=') && (i == 0 || !tokens[i - 1].StartsWith("@"))).Select(t => FindType(t) ?? throw new Exception("scene: no type " + t)).ToList();
         bool rect = (parent != null && parent.transform is RectTransform)
             || types.Any(t => t == typeof(Canvas) || t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro" || t.IsSubclassOf(typeof(Selectable)) || t.IsSubclassOf(typeof(Graphic)));
         for (int k = 0; k < count; k++)

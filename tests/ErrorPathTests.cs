@@ -1,6 +1,8 @@
+using System.IO;
 using System.Linq;
 using TorbeLor;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The failures and branches the jobs rest on, through the game scene.
@@ -86,5 +88,27 @@ public class ErrorPathTests : SceneTest
         Do("click PopupSet.OnClickPopup2Yes");
         Assert.Equal("Away for 24:00:00", Text("GameUIMgr/Popup/popupOffline/txtTime"));
         Assert.Equal(DataHandler.GetArea(0).gold * 1440, DataHandler.Goods.gold);
+    }
+
+    [Fact]
+    public void ClickByNameTakesTheOverloadOfItsArgs()
+    {
+        StartGame();
+        PopupSet popup = Obj("GameUIMgr/Popup").GetComponent<PopupSet>();
+        popup.OpenToast("a", 5f);
+        popup.ClosePopup2(5000);
+        Do("click Popup.CancelInvoke CloseToast");
+        Assert.False(popup.IsInvoking("CloseToast"));
+        Assert.True(popup.IsInvoking("ClosePopup2"));
+    }
+
+    [Fact]
+    public void SceneButtonTakesACapitalArg()
+    {
+        string strfile = Path.Combine(Application.persistentDataPath, "scene.txt");
+        File.WriteAllText(strfile, "txt TextMeshProUGUI Button @TextMeshProUGUI.set_text Hello\n");
+        Scene.Build(strfile);
+        Obj("txt").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("Hello", Text("txt"));
     }
 }
