@@ -193,7 +193,7 @@ public class GameUIMgr : MonoBehaviour
             curMgr.CancelInvoke("HideFullBack");
             curMgr.imgFullBack.color = Color.black;
             curMgr.imgFullBack.gameObject.SetActive(true);
-            if (curMgr.twFullBack != null) curMgr.twFullBack.Kill();
+            curMgr.twFullBack?.Kill();
             curMgr.twFullBack = curMgr.imgFullBack.DOFade(0f, ftime);
             curMgr.Invoke("HideFullBack", ftime);
         }

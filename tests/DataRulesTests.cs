@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using TorbeLor;
 using UnityEngine;
 using Xunit;
