@@ -806,25 +806,25 @@ public class SingleMgr : MonoBehaviour
 
         switch (loginres)
         {
-            case eLoginType.AUTH_GUEST:
+            case eLoginType.LOGIN_SUCC:
                 UserID = strid;
                 UserToken = strresult;
                 UserState = eUserState.Login;
                 ES3.Save("login", (int)logintype);
                 MainMgr.SPlatformLoginSucc();
                 return;
-            case eLoginType.AUTH_APPLE:
+            case eLoginType.LOGIN_CANCEL:
                 OpenPopup1Button(LocalizationText.GetText("error_login_cancel"));
                 Debug.LogWarning("LOGIN_CANCEL");
                 break;
-            case eLoginType.AUTH_GOOGLE:
+            case eLoginType.LOGIN_CANCEL_A:
                 OpenPopup1Button(LocalizationText.GetText("error_login_cancel_a"));
                 Debug.LogWarning("LOGIN_CANCEL_A");
                 break;
-            case eLoginType.AUTH_NONE:
+            case eLoginType.LOGIN_CANCEL_USER:
                 Debug.LogWarning("LOGIN_CANCEL_USER");
                 break;
-            case eLoginType.AuthEmpty:
+            case eLoginType.LOGIN_FAIL_PRE:
                 OpenPopup1Button(FormatString.StringFormat(LocalizationText.GetText("error_login_fail_pre"), strresult));
                 Debug.Log(string.Format("LOGIN_FAIL_PRE: {0} ::: {1}", strresult, strid));
                 break;
@@ -870,7 +870,7 @@ public class SingleMgr : MonoBehaviour
 
     public static void AuthAnonymous()
     {
-        AuthResult(eLoginType.AUTH_GUEST, eLoginType.AUTH_GUEST, PlayerPrefs.GetString("editortoken", "input your token here").Trim(), "editor");
+        AuthResult(eLoginType.AUTH_GUEST, eLoginType.LOGIN_SUCC, PlayerPrefs.GetString("editortoken", "input your token here").Trim(), "editor");
     }
     
     static string strPushToken = "null";
