@@ -310,13 +310,13 @@ public class SingleMgr : MonoBehaviour
         
         if (fTick >= 1f)
         {
-            int ihealtime = (int)fTick;
-            if(ihealtime > 1)
+            int isec = (int)fTick;
+            if(isec > 1)
             {
-                fTick -= ihealtime;
-                TimeUtils.AddNowSec(ihealtime);
-                iMinCount += ihealtime;
-                iTimeSave += ihealtime;
+                fTick -= isec;
+                TimeUtils.AddNowSec(isec);
+                iMinCount += isec;
+                iTimeSave += isec;
             }
             else
             {
