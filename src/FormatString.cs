@@ -200,8 +200,8 @@ public static class FormatString
 
     public static string TextOpenStageClear(int iopenstage)
     {
-        int iarea = (int)iopenstage / 100;
-        int istage = (int)iopenstage % 100;
+        int iarea = iopenstage / 100;
+        int istage = iopenstage % 100;
 
         sbformat.Length = 0;
         sbformat.AppendFormat(LocalizationText.GetText("msg_stageopen"), iarea.ToString(), istage.ToString());
@@ -565,7 +565,7 @@ public static class FormatString
         sb.Append((iper / 10000).ToString());
         iper %= 10000;
 
-        if (iper == (int) 0)
+        if (iper == 0)
         {
             sb.Append('%');
             return sb.ToString();
@@ -575,7 +575,7 @@ public static class FormatString
         sb.Append((iper / 1000).ToString());
         iper %= 1000;
 
-        if (iper == (int) 0)
+        if (iper == 0)
         {
             sb.Append('%');
             return sb.ToString();
@@ -584,7 +584,7 @@ public static class FormatString
         sb.Append((iper / 100).ToString());
         iper %= 100;
 
-        if (iper == (int) 0)
+        if (iper == 0)
         {
             sb.Append('%');
             return sb.ToString();
@@ -593,7 +593,7 @@ public static class FormatString
         sb.Append((iper / 10).ToString());
         iper %= 10;
 
-        if (iper == (int) 0)
+        if (iper == 0)
         {
             sb.Append('%');
             return sb.ToString();
@@ -693,7 +693,7 @@ public static class FormatString
         sb.Append((iper / 10000).ToString());
         iper %= 10000;
 
-        if (iper == (int) 0)
+        if (iper == 0)
         {
             sb.Append('%');
             sb.Append(')');
@@ -704,7 +704,7 @@ public static class FormatString
         sb.Append((iper / 1000).ToString());
         iper %= 1000;
 
-        if (iper == (int) 0)
+        if (iper == 0)
         {
             sb.Append('%');
             sb.Append(')');
@@ -714,7 +714,7 @@ public static class FormatString
         sb.Append((iper / 100).ToString());
         iper %= 100;
 
-        if (iper == (int) 0)
+        if (iper == 0)
         {
             sb.Append('%');
             sb.Append(')');
@@ -724,7 +724,7 @@ public static class FormatString
         sb.Append((iper / 10).ToString());
         iper %= 10;
 
-        if (iper == (int) 0)
+        if (iper == 0)
         {
             sb.Append('%');
             sb.Append(')');
