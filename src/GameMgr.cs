@@ -31,7 +31,7 @@ public class GameMgr : MonoBehaviour
 
         DataHandler.InitLocalData();
 
-        AddressableMgr.Init(3);
+        AddressableMgr.Init(SingleMgr.I_Server);
 
         EnhanceMgr.SLocalize();
         BagMgr.SLocalize();
