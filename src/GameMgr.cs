@@ -152,7 +152,7 @@ public class GameMgr : MonoBehaviour
             a_fulltimeStage = DataHandler.Const.offlineTimeMax;
         }
 
-        int a_fulltime = (int)(a_fulltimeStage / DataHandler.Const.offlineTimeStage);
+        int a_fulltime = a_fulltimeStage / DataHandler.Const.offlineTimeStage;
 
         int a_mod = DataHandler.Const.offlineReward;
 
@@ -183,7 +183,7 @@ public class GameMgr : MonoBehaviour
         
         if (DataHandler.GetSysEventTrade().id != 0)
         {
-            int a_tradeticket = (int)((float)a_fulltime / 2f * 1f);
+            int a_tradeticket = (int)(a_fulltime / 2f * 1f);
             if (a_tradeticket > 0)
             {
                 a_reward.Add(new TorbeLor.nGoods(700, 1, a_tradeticket));
@@ -193,7 +193,7 @@ public class GameMgr : MonoBehaviour
 
         if (DataHandler.GetSysEventRaise().id != 0)
         {
-            int a_raiseticket = (int)((float)a_fulltime / 10f * 1f);
+            int a_raiseticket = (int)(a_fulltime / 10f * 1f);
             if (a_raiseticket > 0)
             {
                 a_reward.Add(new TorbeLor.nGoods(701, 1, a_raiseticket));
@@ -203,7 +203,7 @@ public class GameMgr : MonoBehaviour
 
         if (DataHandler.GetSysEventRoulette().id != 0)
         {
-            int a_rouletteticket = (int)((float)a_fulltime / 10f * 1f);
+            int a_rouletteticket = (int)(a_fulltime / 10f * 1f);
             if (a_rouletteticket > 0)
             {
                 a_reward.Add(new TorbeLor.nGoods(702, 1, a_rouletteticket));
