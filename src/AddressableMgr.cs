@@ -567,10 +567,10 @@ public class AddressableMgr
     }
     private static Skin CreateWeaponSkin(Sprite sprwp) {
         Skin customSkin = new Skin("customskin");
-        var iatc = Spine.Unity.AttachmentTools.AttachmentCloneExtensions.GetRemappedClone(atchWeaponBase, sprwp, matWeaponBase);
+        var atchClone = Spine.Unity.AttachmentTools.AttachmentCloneExtensions.GetRemappedClone(atchWeaponBase, sprwp, matWeaponBase);
         
-        if (iatc != null)
-            customSkin.SetAttachment(iSlotIndexWeapon, AtchNameWeapon, iatc);
+        if (atchClone != null)
+            customSkin.SetAttachment(iSlotIndexWeapon, AtchNameWeapon, atchClone);
         else
             customSkin.SetAttachment(iSlotIndexWeapon, AtchNameWeapon, atchWeaponBase);
 
