@@ -45,56 +45,56 @@ public partial class BattleMgr : SerializedMonoBehaviour
                         DropItem(1, index, DropItemKind.Exp);
                         waveMonCount = 0;
                     }
-                    if (dropItemCount[2] > 0 && Random.Range(0, 100) > 95)
+                    if (dropItemCount[(int)DropItemKind.Box] > 0 && Random.Range(0, 100) > 95)
                     {
                         DropItem(1, index, DropItemKind.Box);
-                        dropItemCount[2]--;
+                        dropItemCount[(int)DropItemKind.Box]--;
                     }
-                    if (dropItemCount[5] > 0 && Random.Range(0, 100) > 95)
+                    if (dropItemCount[(int)DropItemKind.TradeEventCoin] > 0 && Random.Range(0, 100) > 95)
                     {
                         DropItem(1, index, DropItemKind.TradeEventCoin);
-                        dropItemCount[5]--;
+                        dropItemCount[(int)DropItemKind.TradeEventCoin]--;
                     }
-                    if (dropItemCount[6] > 0 && Random.Range(0, 100) > 95)
+                    if (dropItemCount[(int)DropItemKind.RaiseEventCoin] > 0 && Random.Range(0, 100) > 95)
                     {
                         DropItem(1, index, DropItemKind.RaiseEventCoin);
-                        dropItemCount[6]--;
+                        dropItemCount[(int)DropItemKind.RaiseEventCoin]--;
                     }
-                    if (dropItemCount[7] > 0 && Random.Range(0, 100) > 95)
+                    if (dropItemCount[(int)DropItemKind.RouletteEventCoin] > 0 && Random.Range(0, 100) > 95)
                     {
                         DropItem(1, index, DropItemKind.RouletteEventCoin);
-                        dropItemCount[7]--;
+                        dropItemCount[(int)DropItemKind.RouletteEventCoin]--;
                     }
                     break;
                 case CreatureBase.eCreatureClass.elite:
                     DropItem(1, index, DropItemKind.Gold);
                     DropItem(1, index, DropItemKind.Exp);
-                    while (dropItemCount[2] > 0)
+                    while (dropItemCount[(int)DropItemKind.Box] > 0)
                     {
                         DropItem(1, index, DropItemKind.Box);
-                        dropItemCount[2]--;
+                        dropItemCount[(int)DropItemKind.Box]--;
                     }
-                    while (dropItemCount[5] > 0)
+                    while (dropItemCount[(int)DropItemKind.TradeEventCoin] > 0)
                     {
                         DropItem(1, index, DropItemKind.TradeEventCoin);
-                        dropItemCount[5]--;
+                        dropItemCount[(int)DropItemKind.TradeEventCoin]--;
                     }
-                    while (dropItemCount[6] > 0)
+                    while (dropItemCount[(int)DropItemKind.RaiseEventCoin] > 0)
                     {
                         DropItem(1, index, DropItemKind.RaiseEventCoin);
-                        dropItemCount[6]--;
+                        dropItemCount[(int)DropItemKind.RaiseEventCoin]--;
                     }
-                    while (dropItemCount[7] > 0)
+                    while (dropItemCount[(int)DropItemKind.RouletteEventCoin] > 0)
                     {
                         DropItem(1, index, DropItemKind.RouletteEventCoin);
-                        dropItemCount[7]--;
+                        dropItemCount[(int)DropItemKind.RouletteEventCoin]--;
                     }
                     break;
                 default:
                     DropItem(1, index, DropItemKind.Gold);
                     DropItem(1, index, DropItemKind.Exp);
                     DropItem(1, index, DropItemKind.MemoryPiece);
-                    dropItemCount[4]++;
+                    dropItemCount[(int)DropItemKind.MemoryPiece]++;
                     break;
             }
         }
