@@ -425,7 +425,7 @@ public class IVSummon : MonoBehaviour
             asNormalAttack.Play();
 
         if (bFriendly)
-            battleMgr.DamageToEnemy(iTargetIndex, biAtk, fCrtDamCalc, iCrtRateCalc, (float)idnumber, 10, -1);
+            battleMgr.DamageToEnemy(iTargetIndex, biAtk, fCrtDamCalc, iCrtRateCalc, idnumber, 10, -1);
         else
             battleMgr.DamageToFriendly(biAtk, fCrtDamCalc, iCrtRateCalc);
     }
