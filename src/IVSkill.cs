@@ -411,8 +411,8 @@ public class IVSkill : MonoBehaviour
 		{
 			trfShots[i].position = trfShotStart.position;
 			trfShots[i].gameObject.SetActive( true );
-			Vector3 vvv = Quaternion.Euler(0, 0, sum)*v3dir;
-			twcShots[i] = trfShots[i].DOMove(trfShotStart.position + vvv*fDistance, ftime).SetEase(Ease.Linear).SetAutoKill(true);
+			Vector3 v3shotdir = Quaternion.Euler(0, 0, sum)*v3dir;
+			twcShots[i] = trfShots[i].DOMove(trfShotStart.position + v3shotdir*fDistance, ftime).SetEase(Ease.Linear).SetAutoKill(true);
 			trfShots[i].rotation = Quaternion.Euler(0,0,sum);
 			yield return YieldInstructionCache.WaitForSeconds(0.02f);
 			sum += -addAngle;
