@@ -507,7 +507,7 @@ public class IVSkill : MonoBehaviour
 		for(int i=icnt; i<trfShots.Length; i++)
 		{
 			sprShotItems[i].enabled = true;
-			trfShots[i].position = SavePos[(int)((i-1)/iSplit)];
+			trfShots[i].position = SavePos[(i-1)/iSplit];
 			
 			v3endpos = trfShots[i].position + Random.insideUnitSphere * Random.Range(12/splitnum+2,14/splitnum+2);
 			SavePos[i] = v3endpos;
