@@ -15,8 +15,7 @@ public class DropItemObject : MonoBehaviour
 
 
         transform.position = enemyTrf;
-        int num = spriteNum;
-        item.sprite = itemSprite[num];
+        item.sprite = itemSprite[spriteNum];
 
 
         dropItem?.Kill();
