@@ -332,8 +332,8 @@ public class QuestMgr : MonoBehaviour
 
     public bool SetRepeatBadge()
     {
-        Dictionary<int, dQuest> dailyQuest = DataHandler.GetRepeatQuests();
-        for (int i = 0; i < dailyQuest.Count; i++)
+        Dictionary<int, dQuest> repeatQuest = DataHandler.GetRepeatQuests();
+        for (int i = 0; i < repeatQuest.Count; i++)
         {
             if (DataHandler.isClearAchievements(new nAchivement(DataHandler.GetRepeatQuest(i + 1), eContentType.RepeatQuest), 0) >= 1)
             {
@@ -369,8 +369,8 @@ public class QuestMgr : MonoBehaviour
 
         bReLocalizeDaily = false;
 
-        Dictionary<int, dQuest> repeatQuest = DataHandler.GetDailyQuests();
-        for (int i = 0; i < repeatQuest.Count; i++)
+        Dictionary<int, dQuest> dailyQuest = DataHandler.GetDailyQuests();
+        for (int i = 0; i < dailyQuest.Count; i++)
         {
             if (DataHandler.isClearAchievements(new nAchivement(DataHandler.GetDailyQuest(i + 1), eContentType.DailyQuest), 0) >= 1 && DataHandler.GetDailyQuestPlay(i + 1).cond != (int)eAchvCond.COMP)
             {
@@ -514,18 +514,18 @@ public class QuestMgr : MonoBehaviour
 
     public void ClearRepeatQuestAll()
     {
-        int dailyQuestCount = 0;
+        int repeatQuestCount = 0;
         for (int i = 0; i < DataHandler.GetRepeatQuests().Count; i++)
         {
             if (DataHandler.isClearAchievements(new nAchivement(DataHandler.GetRepeatQuest(i + 1), eContentType.RepeatQuest), 0) >= 1)
             {
-                dailyQuestCount++;
+                repeatQuestCount++;
             }
         }
 
         CoverCamera.Hold();
-        int[] idList = new int[dailyQuestCount];
-        int[] countList = new int[dailyQuestCount];
+        int[] idList = new int[repeatQuestCount];
+        int[] countList = new int[repeatQuestCount];
         int idxWork = 0;
         for (int i = 0; i < DataHandler.GetRepeatQuests().Count; i++)
         {
