@@ -226,7 +226,7 @@ public class GoodsAttendItem : GoodsItem
     }
     public void CheckAttend() {
         SVAttendKind = new AttendTypeRequest();
-        SVAttendKind.attendType = (int)AttendMgr.GetAttendType() + 1;
+        SVAttendKind.attendType = AttendMgr.GetAttendType() + 1;
         SoundMgr.PlaySfx(SoundName.BtnPress, SoundName.none, SoundName.none);
         this.ASvAttendCheck();
     }
@@ -252,10 +252,10 @@ public class GoodsAttendItem : GoodsItem
 
         nGoods[] goods = new nGoods[1];
 
-        if (DataHandler.GetSysAttend()[(int)AttendMgr.GetAttendType()].rewards[thisDay - 1].rewards.Length > 1)
+        if (DataHandler.GetSysAttend()[AttendMgr.GetAttendType()].rewards[thisDay - 1].rewards.Length > 1)
         {
             goods = new nGoods[2];
-            nReward reward_1 = DataHandler.GetSysAttend()[(int)AttendMgr.GetAttendType()].rewards[thisDay - 1].rewards[1];
+            nReward reward_1 = DataHandler.GetSysAttend()[AttendMgr.GetAttendType()].rewards[thisDay - 1].rewards[1];
             goods[1] = new nGoods(reward_1);
             if(goods[1].propertyType == (int)eGoodsType.g031Gold&&goods[1].propertyId == (int)eGoldType.g00_Access)
             {
@@ -263,7 +263,7 @@ public class GoodsAttendItem : GoodsItem
             }
         }
 
-        nReward reward_0 = DataHandler.GetSysAttend()[(int)AttendMgr.GetAttendType()].rewards[thisDay - 1].rewards[0];
+        nReward reward_0 = DataHandler.GetSysAttend()[AttendMgr.GetAttendType()].rewards[thisDay - 1].rewards[0];
         goods[0] = new nGoods(reward_0);
         GameUIMgr.SOpenPopupGoods(goods, null, null, 0f);
         if (goods[0].propertyType == (int)eGoodsType.g031Gold && goods[0].propertyId == (int)eGoldType.g00_Access)
