@@ -143,8 +143,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             add
             {
                 AsyncOperationHandle<TObject> self = this;
-                Action<AsyncOperationHandle<TObject>> handler = value;
-                op.AddHandler(value, () => handler(self));
+                op.AddHandler(value, () => value(self));
             }
             remove
             {
@@ -172,8 +171,7 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
             add
             {
                 AsyncOperationHandle self = this;
-                Action<AsyncOperationHandle> handler = value;
-                op.AddHandler(value, () => handler(self));
+                op.AddHandler(value, () => value(self));
             }
             remove
             {
