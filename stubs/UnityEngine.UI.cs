@@ -3,7 +3,7 @@ using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
-namespace UnityEngine.UI
+namespace UnityEngine
 {
     // the color the canvas would draw a graphic with (set by Selectable's color tint)
     public sealed class CanvasRenderer : Component
@@ -13,7 +13,10 @@ namespace UnityEngine.UI
         public void SetColor(Color color) { m_Color = color; }
         public Color GetColor() { return m_Color; }
     }
+}
 
+namespace UnityEngine.UI
+{
     public abstract class Graphic : UIBehaviour
     {
         static Material s_DefaultMaterial;
