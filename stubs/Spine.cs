@@ -51,12 +51,12 @@ namespace Spine
         }
     }
 
-    public delegate void TrackEntryDelegate(TrackEntry trackEntry);
-    public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
-
     // Keeps the current animation of each track; every animation lasts PlaceholderLength seconds.
     public class AnimationState
     {
+        public delegate void TrackEntryDelegate(TrackEntry trackEntry);
+        public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
+
         public static float PlaceholderLength = 1f;
 
         readonly SortedDictionary<int, TrackEntry> tracks = new SortedDictionary<int, TrackEntry>();
