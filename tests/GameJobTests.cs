@@ -16,7 +16,7 @@ public class GameJobTests : SceneTest
     const string StrPoint = "EnhanceMgr/UI/panels/point/txtPoint";
 
     [Fact]
-    public void Job01GameStartShowsTheHudAndTheOfflineReward()
+    public void GameStartShowsTheHudAndTheOfflineReward()
     {
         DataHandler.InitLocalData();
         DataHandler.PlayData.SaveDate(TimeUtils.Now().AddHours(-2));
@@ -37,7 +37,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job02StageIsFoughtClearedAndRewarded()
+    public void StageIsFoughtClearedAndRewarded()
     {
         StartGame();
         Assert.True(Until(() => Text(StrTime) == "55s", 10));
@@ -63,7 +63,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job03DungeonIsFoughtAndItsRewardAdded()
+    public void DungeonIsFoughtAndItsRewardAdded()
     {
         SavePlay(() => DataHandler.PlayData.playerLv = 30);
         StartGame();
@@ -103,7 +103,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job04PvpIsFoughtToAResult()
+    public void PvpIsFoughtToAResult()
     {
         StartGame();
         Assert.True(Until(() => !BattleMgr.doNotInterupt));
@@ -124,7 +124,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job07DropsJumpOutAndFlyToTheCharacter()
+    public void DropsJumpOutAndFlyToTheCharacter()
     {
         StartGame();
         DropItemObject drop = null;
@@ -140,7 +140,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job08QuestsAreClaimedThroughTheServer()
+    public void QuestsAreClaimedThroughTheServer()
     {
         StartGame();
         DataHandler.AddRecord(eCondition.MonsterCnt, 20);
@@ -179,7 +179,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job09MaskIsEnhancedAndSyncedWithTheServer()
+    public void MaskIsEnhancedAndSyncedWithTheServer()
     {
         SavePlay(() => DataHandler.PlayData.playerLv = 1000);
         StartGame();
@@ -209,7 +209,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job10AppLoopRecordsAutosavesSleepsAndPauses()
+    public void AppLoopRecordsAutosavesSleepsAndPauses()
     {
         // paused and resumed before the game plays, the clock still runs once it does
         StartGame(() => { PlayerLoop.Pause(true); PlayerLoop.Pause(false); });
@@ -231,7 +231,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job11BagUseWaitsForTheSave()
+    public void BagUseWaitsForTheSave()
     {
         StartGame();
         DataHandler.AddBox(405, 3);
@@ -265,7 +265,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job12NewDayAsksForTheAttendance()
+    public void NewDayAsksForTheAttendance()
     {
         StartGame();
         GameObject gobadge = Obj("GameUIMgr/Main/menu/btnAttend/badge").gameObject;
@@ -281,7 +281,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job13MoveContentOpensEachWindow()
+    public void MoveContentOpensEachWindow()
     {
         StartGame();
         foreach ((eEventMoveType move, string strmgr, int itab) in new[] { (eEventMoveType.EnhancePoint, "EnhanceMgr", 1), (eEventMoveType.SummonAcc, "GachaMgr", 2),
@@ -305,7 +305,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job14LoginPopupsAndExit()
+    public void LoginPopupsAndExit()
     {
         SingleMgr.Instance.ResetAll();
         Scene.Build(System.IO.Path.Combine(AppContext.BaseDirectory, "TitleScene.txt"));
@@ -334,7 +334,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job16CostumesAndArtAreLoadedOnceAndCounted()
+    public void CostumesAndArtAreLoadedOnceAndCounted()
     {
         int icount = CosCount();
         StartGame();
@@ -347,7 +347,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job17TextsAreFormattedFromTheGameData()
+    public void TextsAreFormattedFromTheGameData()
     {
         StartGame();
         Assert.Equal("Clear stage 1-1", Text("GameUIMgr/Main/mission/txtCond"));
@@ -359,7 +359,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job18SaveReachesTheServerWithItsMirrors()
+    public void SaveReachesTheServerWithItsMirrors()
     {
         StartGame();
         DataHandler.Goods.gold = BigInteger.Pow(10, 30) + 7;
@@ -372,7 +372,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job20AttendanceIsTakenThroughTheServer()
+    public void AttendanceIsTakenThroughTheServer()
     {
         StartGame();
         SingleMgr.MoveContent(eEventMoveType.Attend);
@@ -400,7 +400,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job27PlayIsSavedAtExitAndLoadedAtTheNextStart()
+    public void PlayIsSavedAtExitAndLoadedAtTheNextStart()
     {
         StartGame();
         Assert.True(Until(() => DataHandler.PlayData.clearStage == 101));
@@ -420,7 +420,7 @@ public class GameJobTests : SceneTest
     }
 
     [Fact]
-    public void Job28MasterTablesDriveTheStageAndTheWindows()
+    public void MasterTablesDriveTheStageAndTheWindows()
     {
         SavePlay(() => { DataHandler.PlayData.curStage = 1203; DataHandler.PlayData.clearStage = 1202; });
         StartGame();

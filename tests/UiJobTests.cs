@@ -17,7 +17,7 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
-    public void Job15SavedLanguageIsUsedAndTextsSwitch()
+    public void SavedLanguageIsUsedAndTextsSwitch()
     {
         StartGame();
         Assert.Equal("Quest", Text("GameUIMgr/Main/bottom/btnQuest/txt"));
@@ -33,7 +33,7 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
-    public void Job19GoodsShowIconGradeStarsAndCount()
+    public void GoodsShowIconGradeStarsAndCount()
     {
         StartGame();
         GameUIMgr.SOpenPopupGoods(new[] { new nGoods(100, 11, 5), new nGoods(201, 9, 1), new nGoods(600, 405, 2) });
@@ -63,7 +63,7 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
-    public void Job21ListCellsAreFilledAndSelected()
+    public void ListCellsAreFilledAndSelected()
     {
         StartGame();
         foreach (int ibox in new[] { 405, 401, 1, 402, 403 })
@@ -100,7 +100,7 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
-    public void Job22ColorTestSlidersTintTheCharacter()
+    public void ColorTestSlidersTintTheCharacter()
     {
         StartGame();
         Do("click ColorTestMgr.OpenColor", "wait 0.1");
@@ -131,7 +131,7 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
-    public void Job23WrapperIsDraggedAndClamped()
+    public void WrapperIsDraggedAndClamped()
     {
         StartGame();
         Transform trfwrapper = Obj("ObjectDrag/wrapper");
@@ -152,7 +152,7 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
-    public void Job24TracersFollowTheWrapper()
+    public void TracersFollowTheWrapper()
     {
         StartGame();
         Transform trfwrapper = Obj("ObjectDrag/wrapper"), trftrace = Obj("ObjectDrag/trace"), trfsmooth = Obj("ObjectDrag/traceSmooth");
@@ -166,7 +166,7 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
-    public void Job25ButtonTintsItsSecondGraphicByState()
+    public void ButtonTintsItsSecondGraphicByState()
     {
         StartGame();
         Do("click GameUIMgr.OnClickMenu");
@@ -181,7 +181,7 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
-    public void Job26CutoutMaskInvertsTheStencil()
+    public void CutoutMaskInvertsTheStencil()
     {
         StartGame();
         CutoutMaskUI cutout = Obj("GameUIMgr/Main/menu/cutout").GetComponent<CutoutMaskUI>();
@@ -191,7 +191,7 @@ public class UiJobTests : SceneTest
     }
 
     [Fact]
-    public void Job29ButtonsPlayThePressSound()
+    public void ButtonsPlayThePressSound()
     {
         StartGame();
         AudioSource sfx = Obj("SoundMgr").GetChild(1 + (int)SoundName.BtnPress).GetComponent<AudioSource>();
