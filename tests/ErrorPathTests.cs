@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The failures and branches the jobs rest on, through the game scene.
+// The failures and branches the game's features rest on, through the game scene.
 public class ErrorPathTests : SceneTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of shared/JOBS.md, each through the game scene as example/ plays it.
+// One test a feature of the game, each through the game scene as example/ plays it.
 public class GameJobTests : SceneTest
 {
     const string StrStage = "BattleMgr/Battle/StageInfo/txtStage";

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 5 and 6 through the game scene: a pvp where nobody walks (move 0), so only skills deal damage.
+// Skills and a summon through the game scene: a pvp where nobody walks (move 0), so only skills deal damage.
 public class SkillJobTests : WorldTest
 {
     const string Spec = "{\"_charAtk\":\"100\",\"_charHp\":\"3000\",\"criticalPower\":1500000,\"criticalRate\":0,\"move\":0,\"speed\":1000000,\"skillPreset\":[-1,-1,-1,-1]}";

@@ -6,7 +6,7 @@ using UnityEngine.Rendering;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of shared/JOBS.md for the views and controls of the game scene.
+// One test a feature for the views and controls of the game scene.
 public class UiJobTests : SceneTest
 {
     const string StrGoods = "GameUIMgr/Popup/popupGoods/goods";
