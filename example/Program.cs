@@ -111,7 +111,7 @@ public static class Program
         Type type = Scene.FindType(strobj);
         object obj = null;
         if (type != null && typeof(Component).IsAssignableFrom(type))
-            obj = All().Select(t => t.GetComponent(type)).FirstOrDefault(c => c != null) ?? (Component)UnityEngine.Object.FindObjectOfType(type);
+            obj = All().Select(t => t.GetComponent(type)).FirstOrDefault(c => c != null) ?? UnityEngine.Object.FindObjectOfType(type);
         else if (type == null)
         {
             GameObject go = strobj.Contains('/') ? GameObject.Find(strobj) : All().FirstOrDefault(t => t.name == strobj)?.gameObject;
