@@ -59,31 +59,31 @@ public static class Program
 
     static bool Command(string line)
     {
-        string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        switch (w[0])
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        switch (words[0])
         {
             case "wait":
-                for (int n = (int)Math.Round(float.Parse(w[1], CultureInfo.InvariantCulture) / F_Frame); n > 0 && Application.isPlaying; n--)
+                for (int n = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / F_Frame); n > 0 && Application.isPlaying; n--)
                     PlayerLoop.Frame(F_Frame);
                 break;
             case "click":
-                Click(w[1], line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries).Skip(2).FirstOrDefault() ?? "");
+                Click(words[1], line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries).Skip(2).FirstOrDefault() ?? "");
                 break;
             case "key":
-                Input.SetKeyDown(Enum.Parse<KeyCode>(w[1], true));
+                Input.SetKeyDown(Enum.Parse<KeyCode>(words[1], true));
                 PlayerLoop.Frame(F_Frame);
                 break;
             case "mouse":
-                Input.SetMouse(0, w[1] != "up", new Vector3(float.Parse(w[2], CultureInfo.InvariantCulture), float.Parse(w[3], CultureInfo.InvariantCulture), 0f));
+                Input.SetMouse(0, words[1] != "up", new Vector3(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture), 0f));
                 PlayerLoop.Frame(F_Frame);
                 break;
             case "show":
-                Show(w[1]);
+                Show(words[1]);
                 break;
             case "quit":
                 return false;
             default:
-                Console.Out.WriteLine("unknown command: " + w[0]);
+                Console.Out.WriteLine("unknown command: " + words[0]);
                 break;
         }
         return Application.isPlaying;
