@@ -64,7 +64,7 @@ public abstract class SceneTest : WorldTest, IDisposable
         Do("wait 0.034");
         beforeplay?.Invoke();
         Do("wait 1");
-        SingleMgr.AuthResult(SingleMgr.eLoginType.AUTH_GUEST, SingleMgr.eLoginType.AUTH_GUEST, "token", struser ?? "test-" + Guid.NewGuid());
+        SingleMgr.AuthResult(SingleMgr.eLoginType.AUTH_GUEST, SingleMgr.eLoginType.LOGIN_SUCC, "token", struser ?? "test-" + Guid.NewGuid());
     }
 
     // play data as a previous session left it
