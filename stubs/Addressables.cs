@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using UnityEngine.AddressableAssets.ResourceLocators;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.ResourceManagement.ResourceLocations;
 
@@ -188,11 +189,6 @@ namespace UnityEngine.ResourceManagement.ResourceLocations
         string PrimaryKey { get; }
     }
 
-    public interface IResourceLocator
-    {
-        bool Locate(object key, Type type, out IList<IResourceLocation> locations);
-    }
-
     internal class PlaceholderLocation : IResourceLocation
     {
         public string PrimaryKey { get; }
@@ -201,6 +197,14 @@ namespace UnityEngine.ResourceManagement.ResourceLocations
         {
             PrimaryKey = key;
         }
+    }
+}
+
+namespace UnityEngine.AddressableAssets.ResourceLocators
+{
+    public interface IResourceLocator
+    {
+        bool Locate(object key, Type type, out IList<IResourceLocation> locations);
     }
 
     // Every key has a blank placeholder, so every key is located.
